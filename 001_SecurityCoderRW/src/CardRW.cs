@@ -5,7 +5,7 @@ using System.Text;
 using System.IO;
 using System.Threading;
 using System.Security.Cryptography;
-using NetrUtilities;
+using ObrivioUtilities;
 using TormeRa.Interfaces;
 using TormeRa.Devices.NX;
 
@@ -604,7 +604,7 @@ namespace SecurityCoderRW {
 						throw new Exception(tStrMessage);
 					}
 					tByteTabRetVal = this.mPACPL.Select(true);
-					if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.KeyA)) {
+					if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.A)) {
 						tBoolLogged = true;
 					} else if (tIntSectorNum == 9) { // master
 						// tady zkusím klíč NX
@@ -613,7 +613,7 @@ namespace SecurityCoderRW {
 							throw new Exception(tStrMessage);
 						}
 						tByteTabRetVal = this.mPACPL.Select(true);
-						if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.KeyA)) {
+						if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.A)) {
 							tBoolLogged = true;
 						}
 					}
@@ -625,7 +625,7 @@ namespace SecurityCoderRW {
 									throw new Exception(tStrMessage);
 								}
 								tByteTabRetVal = this.mPACPL.Select(true);
-								if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.KeyA)) {
+								if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.A)) {
 									tBoolLogged = true;
 									break;
 								}
@@ -907,7 +907,7 @@ namespace SecurityCoderRW {
 								throw new Exception(tStrMessage);
 							}
 							tByteTabRetVal = this.mPACPL.Select(true);
-							if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.KeyA)) {
+							if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.A)) {
 								tBoolLogged = true;
 							} else if (tIntSectorNum == 9) { // master
 								if (!this.mPACPL.MifareKeyDynamicWrite(this.mByteTabKeyNX)) {
@@ -915,7 +915,7 @@ namespace SecurityCoderRW {
 									throw new Exception(tStrMessage);
 								}
 								tByteTabRetVal = this.mPACPL.Select(true);
-								if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.KeyA)) {
+								if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.A)) {
 									tBoolLogged = true;
 								}
 							}
@@ -927,7 +927,7 @@ namespace SecurityCoderRW {
 											throw new Exception(tStrMessage);
 										}
 										tByteTabRetVal = this.mPACPL.Select(true);
-										if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.KeyA)) {
+										if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.A)) {
 											tBoolLogged = true;
 											break;
 										}
@@ -1151,7 +1151,7 @@ namespace SecurityCoderRW {
 
 					#region 2 - přihlášení ke karticce
 					// vyvolám přihlášení na sektor se zadaným klíčem A, pokud to neprojde a jde o sektor 9, tak zkusím klíč NX, a pak klíče ze seznamu
-					if (this.mPACPL.MifareLoginSectorWithDynamic(this.mIntSectorNum, PACPL.KeyType.KeyA)) {
+					if (this.mPACPL.MifareLoginSectorWithDynamic(this.mIntSectorNum, PACPL.KeyType.A)) {
 						tBoolLogged = true;
 					} else if (this.mIntSectorNum == 9) {
 						if (!this.mPACPL.MifareKeyDynamicWrite(this.mByteTabKeyNX)) {
@@ -1159,7 +1159,7 @@ namespace SecurityCoderRW {
 							throw new Exception(tStrMessage);
 						}
 						tByteTabRetVal = this.mPACPL.Select(true);
-						if (this.mPACPL.MifareLoginSectorWithDynamic(this.mIntSectorNum, PACPL.KeyType.KeyA)) {
+						if (this.mPACPL.MifareLoginSectorWithDynamic(this.mIntSectorNum, PACPL.KeyType.A)) {
 							tBoolLogged = true;
 						}
 					}
@@ -1171,7 +1171,7 @@ namespace SecurityCoderRW {
 									throw new Exception(tStrMessage);
 								}
 								this.mPACPL.Select(true);
-								if (this.mPACPL.MifareLoginSectorWithDynamic(this.mIntSectorNum, PACPL.KeyType.KeyA)) {
+								if (this.mPACPL.MifareLoginSectorWithDynamic(this.mIntSectorNum, PACPL.KeyType.A)) {
 									tBoolLogged = true;
 									break;
 								}
@@ -1239,7 +1239,7 @@ namespace SecurityCoderRW {
 							throw new Exception(tStrMessage);
 						}
 						tByteTabRetVal = this.mPACPL.Select(true);
-						if (this.mPACPL.MifareLoginSectorWithDynamic(9, PACPL.KeyType.KeyA)) {
+						if (this.mPACPL.MifareLoginSectorWithDynamic(9, PACPL.KeyType.A)) {
 							tBoolNxSectorLogged = true;
 						}
 					}
@@ -1420,7 +1420,7 @@ namespace SecurityCoderRW {
 								throw new Exception(tStrMessage);
 							}
 							tByteTabRetVal = this.mPACPL.Select(true);
-							if (this.mPACPL.MifareLoginSectorWithDynamic(this.mIntSectorNum, PACPL.KeyType.KeyA)) {
+							if (this.mPACPL.MifareLoginSectorWithDynamic(this.mIntSectorNum, PACPL.KeyType.A)) {
 								tBoolLogged = true;
 							} else if (this.mIntSectorNum == 9) {
 								if (!this.mPACPL.MifareKeyDynamicWrite(this.mByteTabKeyNX)) {
@@ -1428,7 +1428,7 @@ namespace SecurityCoderRW {
 									throw new Exception(tStrMessage);
 								}
 								tByteTabRetVal = this.mPACPL.Select(true);
-								if (this.mPACPL.MifareLoginSectorWithDynamic(this.mIntSectorNum, PACPL.KeyType.KeyA)) {
+								if (this.mPACPL.MifareLoginSectorWithDynamic(this.mIntSectorNum, PACPL.KeyType.A)) {
 									tBoolLogged = true;
 								}
 							}
@@ -1440,7 +1440,7 @@ namespace SecurityCoderRW {
 											throw new Exception(tStrMessage);
 										}
 										this.mPACPL.Select(true);
-										if (this.mPACPL.MifareLoginSectorWithDynamic(this.mIntSectorNum, PACPL.KeyType.KeyA)) {
+										if (this.mPACPL.MifareLoginSectorWithDynamic(this.mIntSectorNum, PACPL.KeyType.A)) {
 											tBoolLogged = true;
 											break;
 										}
@@ -1505,7 +1505,7 @@ namespace SecurityCoderRW {
 									throw new Exception(tStrMessage);
 								}
 								tByteTabRetVal = this.mPACPL.Select(true);
-								if (this.mPACPL.MifareLoginSectorWithDynamic(9, PACPL.KeyType.KeyA)) {
+								if (this.mPACPL.MifareLoginSectorWithDynamic(9, PACPL.KeyType.A)) {
 									tBoolNxSectorLogged = true;
 								}
 							}
@@ -1671,7 +1671,7 @@ namespace SecurityCoderRW {
 							throw new Exception(tStrMessage);
 						}
 						tByteTabRetVal = this.mPACPL.Select(true);
-						if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.KeyA)) {
+						if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.A)) {
 							this.mKeyType = CardRW.KeyTypes.NX;
 							tBoolLogged = true;
 							this.mIntBlockNum = 0; // master
@@ -1687,7 +1687,7 @@ namespace SecurityCoderRW {
 							throw new Exception(tStrMessage);
 						}
 						tByteTabRetVal = this.mPACPL.Select(true);
-						if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.KeyA)) {
+						if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.A)) {
 							tBoolLogged = true;
 							this.mByteTabKeyUsedToLogin = this.mByteTabKeyUser;
 							this.mKeyType = CardRW.KeyTypes.USER;
@@ -1700,7 +1700,7 @@ namespace SecurityCoderRW {
 										throw new Exception(tStrMessage);
 									}
 									tByteTabRetVal = this.mPACPL.Select(true);
-									if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.KeyA)) {
+									if (this.mPACPL.MifareLoginSectorWithDynamic(tIntSectorNum, PACPL.KeyType.A)) {
 										this.mByteTabKeyUsedToLogin = tByteTabKey;
 										this.mKeyType = CardRW.KeyTypes.OLD;
 										tBoolLogged = true;

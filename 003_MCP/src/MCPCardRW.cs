@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Runtime.InteropServices;
-using NetrUtilities;
+using ObrivioUtilities;
 
 namespace MCP
 {

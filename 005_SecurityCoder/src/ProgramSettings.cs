@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using TormeRa.Devices.NX;
 using System.IO;
-using ObrivioUtilities.Logging;
 
 namespace SecurityCoder
 {

@@ -538,7 +538,7 @@ namespace TormeRa.Threads
 
                             // Vytvoří aktuální seznam IP
                             ArrayList arrayListIPActual = new ArrayList();
-                            foreach (DataRow drActual in NetrUtilities.Utilities.GetNICTable().Rows)
+                            foreach (DataRow drActual in ObrivioUtilities.Utilities.GetNICTable().Rows)
                             {
                                 try
                                 {
@@ -1000,7 +1000,7 @@ namespace TormeRa.Threads
                         byte[] bytes = udpClientCommunication.Receive(ref ipEndPointSender);
 
                         // Ignoruji připojení ze třetích adresat. Je zde malá šance že by se to mohlo stát.
-                        if (this.mBoolClosing || !NetrUtilities.Utilities.CompareByteArrays(ipEndPointSender.Address.GetAddressBytes(), ipAddressTarget.GetAddressBytes()))
+                        if (this.mBoolClosing || !ObrivioUtilities.Utilities.CompareByteArrays(ipEndPointSender.Address.GetAddressBytes(), ipAddressTarget.GetAddressBytes()))
                         {
                             continue;
                         }

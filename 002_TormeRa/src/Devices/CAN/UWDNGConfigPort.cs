@@ -1,5 +1,5 @@
 using System;
-using NetrUtilities;
+using ObrivioUtilities;
 
 namespace TormeRa.Devices.CAN
 {

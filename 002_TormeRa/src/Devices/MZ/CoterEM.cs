@@ -6,7 +6,6 @@ using TormeRa.Devices;
 using TormeRa.Interfaces;
 using TormeRa.Interfaces.MZ;
 using TormeRa.Interfaces.MIWI;
-using ObrivioUtilities.Miscellaneous;
 
 namespace TormeRa.Devices.MZ
 {

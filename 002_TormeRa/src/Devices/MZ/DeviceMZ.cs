@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Threading;
 using System.ComponentModel;
-using ObrivioUtilities.ComUtilities;
 using TormeRa.Interfaces;
 using TormeRa.Interfaces.MZ;
 

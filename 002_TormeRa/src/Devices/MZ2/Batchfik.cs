@@ -5,7 +5,6 @@ using System.Collections;
 using System.IO;
 using TormeRa.Interfaces;
 using TormeRa.Interfaces.MZ2;
-using ObrivioUtilities.NUtils;
 
 #region Class TormeRa.Devices.BatchfikDevice
 namespace TormeRa.Devices.MZ2

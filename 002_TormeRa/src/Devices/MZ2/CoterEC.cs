@@ -5,8 +5,7 @@ using System.ComponentModel;
 using TormeRa.Interfaces;
 using TormeRa.Interfaces.CAN;
 using TormeRa.Interfaces.MZ2;
-using TormeRa.Interfaces.CommunicationInterface;
-using TorveDor.Data;
+using static TormeRa.Interfaces.CommunicationInterface;
 
 namespace TormeRa.Devices.MZ2
 {

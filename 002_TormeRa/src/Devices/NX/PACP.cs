@@ -4,10 +4,6 @@ using System.Threading;
 
 using TormeRa.Interfaces;
 using TormeRa.Interfaces.NX;
-using TormeRa.Constants;
-using ObrivioUtilities.UtilConverter;
-using ObrivioUtilities.UtilObject;
-using ObrivioUtilities.UtilArray;
 
 namespace TormeRa.Devices.NX
 {
