@@ -221,10 +221,20 @@ namespace TormeRa.Interfaces
             this.mSerialPort.StopBits = StopBits.One;
             this.mSerialPort.Parity = Parity.None;
             this.mSerialPort.Handshake = System.IO.Ports.Handshake.None;
-            // Raise DataReceived for every single byte, so the frame timer is reset byte by byte.
-            this.mSerialPort.ReceivedBytesThreshold = 1;
-            // Null bytes are kept; they are needed for framing and data.
-            this.mSerialPort.DiscardNull = false;
+            // Mono's SerialPort never raises DataReceived and throws on the two setters below
+            // (their defaults are the values set): there the timer hands the waiting bytes to it.
+            this.mTimer.Elapsed -= this.TimerDataReceived;
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                this.mTimer.Elapsed += this.TimerDataReceived;
+            }
+            else
+            {
+                // Raise DataReceived for every single byte, so the frame timer is reset byte by byte.
+                this.mSerialPort.ReceivedBytesThreshold = 1;
+                // Null bytes are kept; they are needed for framing and data.
+                this.mSerialPort.DiscardNull = false;
+            }
             this.mSerialPort.RtsEnable = false;
             this.mSerialPort.DtrEnable = false;
 
@@ -354,6 +364,28 @@ namespace TormeRa.Interfaces
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// Timer tick under Mono: runs DataReceived when bytes wait, one tick at a time.
+        /// </summary>
+        private void TimerDataReceived(object sender, System.Timers.ElapsedEventArgs e)
+        {
+            SerialPort tSerialPort = this.mSerialPort;
+            if (tSerialPort != null && Monitor.TryEnter(tSerialPort))
+            {
+                try
+                {
+                    if (tSerialPort.IsOpen && tSerialPort.BytesToRead > 0)
+                    {
+                        DataReceived(tSerialPort, null);
+                    }
+                }
+                finally
+                {
+                    Monitor.Exit(tSerialPort);
+                }
+            }
         }
 
         /// <summary>

@@ -339,7 +339,7 @@ namespace TormeRa.Devices.MZ
                         {
                             ChangeInterfaceState(CommunicationInterface.InterfaceStates.INTERFACE_OPEN);
                             // restart operation if it is enabled
-                            if ((mOperationState == OperationsStates.DISABLE) && (mBoolQueueSenderEnabled))
+                            if ((mOperationState == OperationsStates.NO_OPERATION) && (mBoolQueueSenderEnabled))
 							{
 								QueueSenderStart();
 							}

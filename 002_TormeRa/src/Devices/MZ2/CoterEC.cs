@@ -388,7 +388,7 @@ namespace TormeRa.Devices.MZ2
                         else
                         {
                             ChangeInterfaceState(InterfaceStates.INTERFACE_OPEN);
-                            if ((OperationsStates.STOPPED == mOperationState) &&
+                            if ((OperationsStates.NO_OPERATION == mOperationState) &&
                                 (true == mBoolQueueSenderEnabled))
                             {
                                 QueueSenderStart();

@@ -276,7 +276,7 @@ namespace TormeRa.Devices.MZ2
         {
             Frame tFrameAnswer = null;
             FrameMZ2 tFrameCommand = new FrameMZ2();
-            tFrameCommand.Command = (byte)Command.GET_FIRMWARE_VERSION;
+            tFrameCommand.Command = (byte)FrameMZ2.CommandsCodes.FirmwareVersion;
             this.FrameSend(tFrameCommand, out tFrameAnswer);            
             // Data is turned into text only for a successful answer to this command; status 0
             // means success.
@@ -300,7 +300,7 @@ namespace TormeRa.Devices.MZ2
             Frame tFrameAnswer = null;
             FrameMZ2 tFrameCommand = new FrameMZ2();
             tFrameCommand = new FrameMZ2();
-            tFrameCommand.Command = (byte)Command.RESET;
+            tFrameCommand.Command = (byte)FrameMZ2.CommandsCodes.Reset;
             this.FrameSend(tFrameCommand, out tFrameAnswer);
             // Unlike FirmwareVersionGet, the answer's command and answer flag are not checked
             // here; a non-null answer with status 0 counts as success.
@@ -319,7 +319,7 @@ namespace TormeRa.Devices.MZ2
         {
             Frame tFrameAnswer = null;
             FrameMZ2 tFrameCommand = new FrameMZ2();
-            tFrameCommand.Command = (byte)Command.RUN_BOOTLOADER;
+            tFrameCommand.Command = (byte)FrameMZ2.CommandsCodes.RunBootloader;
             this.FrameSend(tFrameCommand, out tFrameAnswer);
             if (tFrameAnswer != null && ((FrameMZ2)tFrameAnswer).Status == 0)
             {

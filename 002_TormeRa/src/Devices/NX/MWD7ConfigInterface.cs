@@ -40,6 +40,17 @@ namespace TormeRa.Devices.NX
             WIEGAND = 3
         };
 
+        /// <summary>
+        /// Selector sent with GetInterfaceConfig
+        /// </summary>
+        public enum GetTypes
+        {
+            /// <summary>
+            /// All interfaces settings
+            /// </summary>
+            GET_ALL = 0xFF
+        };
+
         #region Attributes
 
         /// <summary>

@@ -332,7 +332,7 @@ namespace TormeRa.Devices.NX
             finally
             {
                 // Reset Progress bar
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCESSFUL : OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCEED : OperationsStatus.FAILED, 100);
                 // The finally block always reports a final status at 100%. FAILED is sent here
                 // even after ABORTED was reported.
                 if (!boolConnected) // if, actually, device is already connected, do not close connection
@@ -464,7 +464,7 @@ namespace TormeRa.Devices.NX
             finally
             {
                 // Reset Progress bar
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCESSFUL : OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCEED : OperationsStatus.FAILED, 100);
                 if (!boolConnected) // if, actually, device is already connected, do not close connection
                     this.Disconnect();
             }//finally
@@ -593,7 +593,7 @@ namespace TormeRa.Devices.NX
             finally
             {
                 // Reset Progress bar
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCESSFUL : OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCEED : OperationsStatus.FAILED, 100);
                 if (!boolConnected) // if, actually, device is already connected, do not close connection
                     this.Disconnect();
             }//finally
@@ -730,7 +730,7 @@ namespace TormeRa.Devices.NX
             finally
             {
                 // Reset Progress bar
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCESSFUL : OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCEED : OperationsStatus.FAILED, 100);
                 if (!boolConnected) // if, actually, device is already connected, do not close connection
                     this.Disconnect();
             }//finally
@@ -873,7 +873,7 @@ namespace TormeRa.Devices.NX
             finally
             {
                 // Reset Progress bar
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCESSFUL : OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCEED : OperationsStatus.FAILED, 100);
                 if (!boolConnected) // if, actually, device is already connected, do not close connection
                     this.Disconnect();
             }//finally
@@ -989,7 +989,7 @@ namespace TormeRa.Devices.NX
             finally
             {
                 // Reset Progress bar
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCESSFUL : OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCEED : OperationsStatus.FAILED, 100);
                 if (!boolConnected) // if, actually, device is already connected, do not close connection
                     this.Disconnect();
             }//finally
@@ -1110,7 +1110,7 @@ namespace TormeRa.Devices.NX
             finally
             {
                 // Reset Progress bar
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCESSFUL : OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCEED : OperationsStatus.FAILED, 100);
                 if (!boolConnected) // if, actually, device is already connected, do not close connection
                     this.Disconnect();
             }//finally
@@ -1289,7 +1289,7 @@ namespace TormeRa.Devices.NX
             finally
             {
                 // Reset Progress bar
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCESSFUL : OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCEED : OperationsStatus.FAILED, 100);
                 if (!boolConnected) // if, actually, device is already connected, do not close connection
                     this.Disconnect();
             }//finally
@@ -1486,7 +1486,7 @@ namespace TormeRa.Devices.NX
             finally
             {
                 // Reset Progress bar
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCESSFUL : OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCEED : OperationsStatus.FAILED, 100);
                 if (!boolConnected) // if, actually, device is already connected, do not close connection
                     this.Disconnect();
             }//finally
@@ -1736,7 +1736,7 @@ namespace TormeRa.Devices.NX
                 // asks the host to treat an abort here as affecting shared state.
                 Thread.BeginCriticalRegion();
                 // Reset Progress bar
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCESSFUL : OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCEED : OperationsStatus.FAILED, 100);
                 if (!boolConnected) // if, actually, device is already connected, do not close connection
                     this.Disconnect();
                 Thread.EndCriticalRegion();
@@ -1996,7 +1996,7 @@ namespace TormeRa.Devices.NX
             finally
             {
                 // Reset Progress bar
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCESSFUL : OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? OperationsStatus.SUCCEED : OperationsStatus.FAILED, 100);
                 if (!boolConnected) // if, actually, device is already connected, do not close connection
                     this.Disconnect();
             }//finally

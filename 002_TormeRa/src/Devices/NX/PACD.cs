@@ -397,7 +397,7 @@ namespace TormeRa.Devices.NX
                 // Always runs, even after an abort. Listeners therefore get a final event at 100
                 // percent after any ABORTED or FAILED event already sent, with operation 0 and a
                 // status taken only from mBoolOperationSucceed.
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.FINISHED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolIsConnecteStart)
                 {
                     Disconnect();
@@ -539,7 +539,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.FINISHED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolIsConnecteStart)
                 {
                     Disconnect();
@@ -675,7 +675,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.FINISHED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolIsConnecteStart)
                 {
                     Disconnect();
@@ -787,7 +787,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.FINISHED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolIsConnecteStart)
                 {
                     Disconnect();
@@ -897,7 +897,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.FINISHED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolIsConnecteStart)
                 {
                     Disconnect();
@@ -1037,7 +1037,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.FINISHED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolIsConnecteStart)
                 {
                     Disconnect();
@@ -1180,7 +1180,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.FINISHED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolIsConnecteStart)
                 {
                     Disconnect();
@@ -1374,7 +1374,7 @@ namespace TormeRa.Devices.NX
                 // that aborts threads treats an abort during this cleanup as affecting more than
                 // this thread.
                 System.Threading.Thread.BeginCriticalRegion();
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.FINISHED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolIsConnecteStart)
                 {
                     Disconnect();
@@ -1559,7 +1559,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.FINISHED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolIsConnecteStart)
                 {
                     Disconnect();

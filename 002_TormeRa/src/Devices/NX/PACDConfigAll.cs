@@ -36,33 +36,33 @@ namespace TormeRa.Devices.NX
                     (PACDConfigPort.Ports)).Length];
             // Every slot must be filled before Bytes, Equals or the XML methods run, because they
             // dereference each port without a null check.
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_1] = new PACDConfigPort();
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_2] = new PACDConfigPort();
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_3] = new PACDConfigPort();
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_1].OutputType = PACDConfigPort.OutputsTypes.CARDS;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_1].OutputPolarityType = PACDConfigPort.OutputsPolaritiesTypes.DIRECT;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_1].OutputTriggerType = PACDConfigPort.OutputsTriggersTypes.ON_STATE;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_1].OutputSignalType = PACDConfigPort.OutputsSignalTypes.DIRECT;
-            // OUT0_1 is level-driven with a direct signal, while OUT0_2 and OUT0_3 fire on an edge
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED1] = new PACDConfigPort();
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED2] = new PACDConfigPort();
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.BUZZER] = new PACDConfigPort();
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED1].OutputType = PACDConfigPort.OutputsTypes.CARDS;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED1].OutputPolarityType = PACDConfigPort.OutputsPolaritiesTypes.DIRECT;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED1].OutputTriggerType = PACDConfigPort.OutputsTriggersTypes.ON_STATE;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED1].OutputSignalType = PACDConfigPort.OutputsSignalTypes.DIRECT;
+            // LED_RED1 is level-driven with a direct signal, while LED_RED2 and BUZZER fire on an edge
             // with a wave. The wave timings are kept for all three ports and are written to the
             // image and to XML even when the signal is direct.
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_1].OutputWaveHoldUp = 100;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_1].OutputWaveHigh = 10;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_1].OutputWaveLow = 10;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_2].OutputType = PACDConfigPort.OutputsTypes.CARDS;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_2].OutputPolarityType = PACDConfigPort.OutputsPolaritiesTypes.DIRECT;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_2].OutputTriggerType = PACDConfigPort.OutputsTriggersTypes.ON_EDGE;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_2].OutputSignalType = PACDConfigPort.OutputsSignalTypes.WAVE;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_2].OutputWaveHoldUp = 50;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_2].OutputWaveHigh = 10;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_2].OutputWaveLow = 10;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_3].OutputType = PACDConfigPort.OutputsTypes.CARDS;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_3].OutputPolarityType = PACDConfigPort.OutputsPolaritiesTypes.DIRECT;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_3].OutputTriggerType = PACDConfigPort.OutputsTriggersTypes.ON_EDGE;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_3].OutputSignalType = PACDConfigPort.OutputsSignalTypes.WAVE;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_3].OutputWaveHoldUp = 4;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_3].OutputWaveHigh = 2;
-            mPACDConfigPortTab[(int)PACDConfigPort.Ports.OUT0_3].OutputWaveLow = 2;        
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED1].OutputWaveHoldUp = 100;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED1].OutputWaveHigh = 10;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED1].OutputWaveLow = 10;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED2].OutputType = PACDConfigPort.OutputsTypes.CARDS;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED2].OutputPolarityType = PACDConfigPort.OutputsPolaritiesTypes.DIRECT;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED2].OutputTriggerType = PACDConfigPort.OutputsTriggersTypes.ON_EDGE;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED2].OutputSignalType = PACDConfigPort.OutputsSignalTypes.WAVE;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED2].OutputWaveHoldUp = 50;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED2].OutputWaveHigh = 10;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.LED_RED2].OutputWaveLow = 10;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.BUZZER].OutputType = PACDConfigPort.OutputsTypes.CARDS;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.BUZZER].OutputPolarityType = PACDConfigPort.OutputsPolaritiesTypes.DIRECT;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.BUZZER].OutputTriggerType = PACDConfigPort.OutputsTriggersTypes.ON_EDGE;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.BUZZER].OutputSignalType = PACDConfigPort.OutputsSignalTypes.WAVE;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.BUZZER].OutputWaveHoldUp = 4;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.BUZZER].OutputWaveHigh = 2;
+            mPACDConfigPortTab[(int)PACDConfigPort.Ports.BUZZER].OutputWaveLow = 2;        
         }
 
         /// <summary>

@@ -470,7 +470,7 @@ namespace TormeRa.Devices.NX
             {
                 // This always ends the operation with a final status at 100%. On a failure or
                 // abort it comes after the FAILED or ABORTED report made in the catch.
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEEDED : Device.OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED, 100);
                 // The connection is closed only if this call opened it, so a connection the caller
                 // already held stays open.
                 if (!lBoolConnectionState)
@@ -607,7 +607,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEEDED : Device.OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED, 100);
                 if (!lBoolConnectionState)
                 {
                     Disconnect();
@@ -737,7 +737,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEEDED : Device.OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED, 100);
                 if (!lBoolConnectionState)
                 {
                     Disconnect();
@@ -862,7 +862,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEEDED : Device.OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED, 100);
                 if (!lBoolConnectionState)
                 {
                     Disconnect();
@@ -989,7 +989,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEEDED : Device.OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED, 100);
                 if (!lBoolConnectionState)
                 {
                     Disconnect();
@@ -1128,7 +1128,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEEDED : Device.OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED, 100);
                 if (!lBoolConnectionState)
                 {
                     Disconnect();
@@ -1261,7 +1261,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEEDED : Device.OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED, 100);
                 if (!lBoolConnectionState)
                 {
                     Disconnect();
@@ -1438,7 +1438,7 @@ namespace TormeRa.Devices.NX
                 // The critical region tells the host that an abort during the final report and
                 // disconnect can affect more than this thread.
                 Thread.BeginCriticalRegion();
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEEDED : Device.OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED, 100);
                 if (!lBoolConnectionState)
                 {
                     Disconnect();
@@ -1596,7 +1596,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEEDED : Device.OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED, 100);
                 if (!lBoolConnectionState)
                 {
                     Disconnect();
@@ -1710,7 +1710,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEEDED : Device.OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED, 100);
                 if (!lBoolConnectionState)
                 {
                     Disconnect();
@@ -1855,7 +1855,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEEDED : Device.OperationsStatus.FAILED, 100);
+                OnProgressStatusChanged(0, mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED, 100);
                 if (!lBoolConnectionState)
                 {
                     Disconnect();

@@ -10,7 +10,7 @@ namespace TormeRa.Devices.NX
     /// <summary>
     /// Driver for one reader model. Every job here follows the same pattern: connect only if not
     /// already connected, check firmware compatibility, do the work while raising progress events,
-    /// then in finally raise a final COMPLETED or FAILED event and disconnect only if this job
+    /// then in finally raise a final SUCCEED or FAILED event and disconnect only if this job
     /// opened the link.
     /// </summary>
     public class PACP : DeviceNX
@@ -607,7 +607,7 @@ namespace TormeRa.Devices.NX
                 // This final event is always sent with step 0 and 100%, even after a FAILED or
                 // ABORTED event was already raised. Listeners therefore see two status events on
                 // failure.
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.COMPLETED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
 
                 // The link stays open if the caller had it open before the job started.
                 if (tBoolFlagLoggedInAlreadyBeforeAction == false)
@@ -750,7 +750,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.COMPLETED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
 
                 if (tBoolFlagLoggedInAlreadyBeforeAction == false)
                 {
@@ -889,7 +889,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.COMPLETED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
 
                 if (tBoolFlagLoggedInAlreadyBeforeAction == false)
                 {
@@ -1023,7 +1023,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.COMPLETED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
 
                 if (tBoolFlagLoggedInAlreadyBeforeAction == false)
                 {
@@ -1159,7 +1159,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.COMPLETED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
 
                 if (tBoolFlagLoggedInAlreadyBeforeAction == false)
                 {
@@ -1293,7 +1293,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.COMPLETED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
 
                 if (tBoolFlagLoggedInAlreadyBeforeAction == false)
                 {
@@ -1409,7 +1409,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.COMPLETED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
 
                 if (tBoolFlagLoggedInAlreadyBeforeAction == false)
                 {
@@ -1561,7 +1561,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.COMPLETED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
 
                 if (tBoolFlagLoggedInAlreadyBeforeAction == false)
                 {
@@ -1711,7 +1711,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.COMPLETED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
 
                 if (tBoolFlagLoggedInAlreadyBeforeAction == false)
                 {
@@ -1915,7 +1915,7 @@ namespace TormeRa.Devices.NX
                 // than just this thread. Only this method does so.
                 Thread.BeginCriticalRegion();
 
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.COMPLETED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
 
                 if (tBoolFlagLoggedInAlreadyBeforeAction == false)
                 {
@@ -2080,7 +2080,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.COMPLETED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
 
                 if (tBoolFlagLoggedInAlreadyBeforeAction == false)
                 {
@@ -2198,7 +2198,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.COMPLETED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
 
                 if (tBoolFlagLoggedInAlreadyBeforeAction == false)
                 {
@@ -2346,7 +2346,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.COMPLETED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
 
                 if (tBoolFlagLoggedInAlreadyBeforeAction == false)
                 {
@@ -2522,7 +2522,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.COMPLETED : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
 
                 if (tBoolFlagLoggedInAlreadyBeforeAction == false)
                 {

@@ -373,7 +373,7 @@ namespace TormeRa.Devices.NX
                 // This event always follows the ABORTED or FAILED event sent from the catch block,
                 // so listeners see two events when an operation fails. Step 0 marks the operation
                 // as finished.
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCESS : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 // A connection that was already open when the call began is left open for the
                 // caller.
                 if (!tBoolWasConnectedFirst)
@@ -503,7 +503,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCESS : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolWasConnectedFirst)
                 {
                     Disconnect();
@@ -625,7 +625,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCESS : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolWasConnectedFirst)
                 {
                     Disconnect();
@@ -744,7 +744,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCESS : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolWasConnectedFirst)
                 {
                     Disconnect();
@@ -860,7 +860,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCESS : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolWasConnectedFirst)
                 {
                     Disconnect();
@@ -1007,7 +1007,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCESS : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolWasConnectedFirst)
                 {
                     Disconnect();
@@ -1152,7 +1152,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCESS : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolWasConnectedFirst)
                 {
                     Disconnect();
@@ -1330,7 +1330,7 @@ namespace TormeRa.Devices.NX
                 // The critical region tells the host that an abort during the final report and
                 // disconnect may affect other threads, so the connection is not left half closed.
                 Thread.BeginCriticalRegion();
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCESS : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolWasConnectedFirst)
                 {
                     Disconnect();
@@ -1492,7 +1492,7 @@ namespace TormeRa.Devices.NX
             }
             finally
             {
-                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCESS : Device.OperationsStatus.FAILED), 100);
+                OnProgressStatusChanged(0, (mBoolOperationSucceed ? Device.OperationsStatus.SUCCEED : Device.OperationsStatus.FAILED), 100);
                 if (!tBoolWasConnectedFirst)
                 {
                     Disconnect();
