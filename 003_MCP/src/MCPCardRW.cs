@@ -542,9 +542,9 @@ namespace MCP
                             if (success)
                             {
                                 // The card type is read back from the reader after the operation.
-                                // A Classic card reports the key the reader found in KeyUser, and
+                                // A MASTER card reports the key the reader found in KeyUser, and
                                 // then its description if that key is in the list.
-                                if (mCardRW.CardType == CardRW.CardsTypes.Classic)
+                                if (mCardRW.CardType == CardRW.CardsTypes.MASTER)
                                 {
                                     ProcType1 = ((int)Constants.InfoMsg.SYSTEM_KEY).ToString();
                                     msg2 = Utilities.ConvertByteArrayToStr(mCardRW.KeyUser);
@@ -576,7 +576,7 @@ namespace MCP
                                     msg2 = Utilities.ConvertByteArrayToStr(mCardRW.UserData);
                                     CallBackProc.SetStrInfo(Constants.InfoMsg.SECTOR_DATA, ref ProcType1, ref msg2, ref msg1);
                                 }
-                                else if (mCardRW.CardType == CardRW.CardsTypes.UL)
+                                else if (mCardRW.CardType == CardRW.CardsTypes.USER)
                                 {
                                     ProcType1 = ((int)Constants.InfoMsg.WORK_MODE).ToString();
                                     msg2 = ((int)mCardRW.WorkMode).ToString();
@@ -590,10 +590,10 @@ namespace MCP
                                     ProcType1 = ((int)Constants.InfoMsg.SECTOR_DATA).ToString();
                                     msg2 = Utilities.ConvertByteArrayToStr(mCardRW.UserData);
                                     CallBackProc.SetStrInfo(Constants.InfoMsg.SECTOR_DATA, ref ProcType1, ref msg2, ref msg1);
-                                    // For UL cards the login key is reported only when the reader
-                                    // says a custom key was used. It is sent once as an
+                                    // For USER cards the login key is reported only when the reader
+                                    // says a key from the list was used. It is sent once as an
                                     // information message and once as a system key.
-                                    if (mCardRW.KeyType == CardRW.KeyTypes.Custom)
+                                    if (mCardRW.KeyType == CardRW.KeyTypes.OLD)
                                     {
                                         ProcType1 = ((int)Constants.InfoMsg.USED_KEY_FROM_LIST).ToString();
                                         msg2 = Utilities.ConvertByteArrayToStr(mCardRW.KeyUsedToLogin);
@@ -607,7 +607,7 @@ namespace MCP
                                             if (Utilities.ConvertByteArrayToStr((byte[])(this.mArrayListKeysByteTabs[kCntr])) == msg2)
                                             {
                                                 // This branch sends literal text in place of the
-                                                // numeric code that the Classic branch sends for the
+                                                // numeric code that the MASTER branch sends for the
                                                 // same message.
                                                 ProcType1 = "Описание системного ключа";
                                                 msg2 = (string)this.mArrayListKeysDesc[kCntr];
@@ -619,7 +619,7 @@ namespace MCP
                                 }
                                 // An empty card is reported for any card type, before the
                                 // completion message.
-                                if (mCardRW.KeyType == CardRW.KeyTypes.Empty)
+                                if (mCardRW.KeyType == CardRW.KeyTypes.EMPTY)
                                 {
                                     ProcType1 = ((int)Constants.InfoMsg.EMPTY_CARD_READED).ToString();
                                     msg2 = "";
@@ -821,7 +821,7 @@ namespace MCP
                             string processMsg1 = mCardRW.ErrorMessage;
                             mCardRW.StopOperation();
                             //если генерировать пользоватльские данные, то сразу информируем о парметрах записанной карты
-                            if ((mCardRW.CardType == CardRW.CardsTypes.UL) && (mCardRW.GenerateUserDataBeforeWrite == true))
+                            if ((mCardRW.CardType == CardRW.CardsTypes.USER) && (mCardRW.GenerateUserDataBeforeWrite == true))
                             {
                                 ProcType1 = "Пользовательские данные";
                                 msg2 = Utilities.ConvertByteArrayToStr(mCardRW.UserData);
