@@ -203,7 +203,7 @@ namespace CalraRio.Headers
 					Rec.Y = (rectangle.Height - PicSizeXY)/2;
 					Rec.Width = PicSizeXY;
 					picRect = new Rectangle(new Point(0,0), m_imageHeaderPicture.Size);
-					GraphicsObj.DrawImage(m_imageHeaderPicture, Rec, picRect, GraphicsObj.PageUnit);
+					GraphicsObj.DrawImage(m_imageHeaderPicture, Rec, picRect, GraphicsUnit.Pixel);
 				}
 
                 GraphicsObj.DrawString(this.Text, font, foreGround, new Point(leftTxt, topTxt));
