@@ -41,6 +41,7 @@ namespace SecurityCoderRW {
 			USER	= 1,
 			NX		= 2,
 			OLD		= 3,
+			EMPTY	= 4,
 		}
 
 		public enum WorkModes {

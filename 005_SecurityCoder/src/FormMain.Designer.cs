@@ -128,7 +128,7 @@ namespace SecurityCoder
       this.mTableLayoutPanelReader.Controls.Add(this.mLabelSettingsReaderPort, 0, 0);
       this.mTableLayoutPanelReader.Controls.Add(this.mComboBoxReaderMifare, 1, 0);
       this.mTableLayoutPanelReader.Controls.Add(this.mButtonSettingsPortRefresh, 2, 0);
-      this.mTableLayoutPanelReader.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.mTableLayoutPanelReader.Dock = System.Windows.Forms.DockStyle.Top;
       this.mTableLayoutPanelReader.Location = new System.Drawing.Point(3, 16);
       this.mTableLayoutPanelReader.Name = "mTableLayoutPanelReader";
       this.mTableLayoutPanelReader.RowCount = 1;
@@ -192,7 +192,7 @@ namespace SecurityCoder
       this.mTableLayoutPanelMasterCard.Controls.Add(this.mTableLayoutPanelCardKey, 1, 4);
       this.mTableLayoutPanelMasterCard.Controls.Add(this.mCheckBoxMasterCardKeyShow, 1, 3);
       this.mTableLayoutPanelMasterCard.Controls.Add(this.mLabelKeyDescription, 3, 2);
-      this.mTableLayoutPanelMasterCard.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.mTableLayoutPanelMasterCard.Dock = System.Windows.Forms.DockStyle.Top;
       this.mTableLayoutPanelMasterCard.Location = new System.Drawing.Point(3, 16);
       this.mTableLayoutPanelMasterCard.Name = "mTableLayoutPanelMasterCard";
       this.mTableLayoutPanelMasterCard.RowCount = 6;
@@ -415,7 +415,7 @@ namespace SecurityCoder
       this.mTableLayoutPanelUserCard.Controls.Add(this.mTextBoxUserCardData, 1, 0);
       this.mTableLayoutPanelUserCard.Controls.Add(this.mButtonUserCardGenerateUnique, 2, 0);
       this.mTableLayoutPanelUserCard.Controls.Add(this.mCheckBoxUserCardGenerateBeforeWrite, 1, 2);
-      this.mTableLayoutPanelUserCard.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.mTableLayoutPanelUserCard.Dock = System.Windows.Forms.DockStyle.Top;
       this.mTableLayoutPanelUserCard.Location = new System.Drawing.Point(3, 16);
       this.mTableLayoutPanelUserCard.Name = "mTableLayoutPanelUserCard";
       this.mTableLayoutPanelUserCard.RowCount = 4;
@@ -506,7 +506,7 @@ namespace SecurityCoder
       this.mTableLayoutPanelCard.Controls.Add(this.mButtonCardClearCyclically, 4, 1);
       this.mTableLayoutPanelCard.Controls.Add(this.mButtonCardWriteCyclically, 2, 1);
       this.mTableLayoutPanelCard.Controls.Add(this.mButtonCardRead, 3, 0);
-      this.mTableLayoutPanelCard.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.mTableLayoutPanelCard.Dock = System.Windows.Forms.DockStyle.Top;
       this.mTableLayoutPanelCard.Location = new System.Drawing.Point(3, 16);
       this.mTableLayoutPanelCard.Name = "mTableLayoutPanelCard";
       this.mTableLayoutPanelCard.RowCount = 2;

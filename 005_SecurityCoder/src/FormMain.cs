@@ -10,6 +10,7 @@ using System.Security.Cryptography;
 using ObrivioUtilities;
 using TormeRa;
 using CalraRio.Forms;
+using SecurityCoderRW;
 using SecurityCoder.Languages;
 using System.Text;
 using System.Linq;

@@ -121,7 +121,7 @@ namespace SecurityCoder.Forms
             this.m_tableLayoutPanelGeneralProgram.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
             this.m_tableLayoutPanelGeneralProgram.Controls.Add(this.mLabelGeneralProgramLanguage, 0, 0);
             this.m_tableLayoutPanelGeneralProgram.Controls.Add(this.mComboBoxGeneralProgramLanguage, 1, 0);
-            this.m_tableLayoutPanelGeneralProgram.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.m_tableLayoutPanelGeneralProgram.Dock = System.Windows.Forms.DockStyle.Top;
             this.m_tableLayoutPanelGeneralProgram.Location = new System.Drawing.Point(3, 16);
             this.m_tableLayoutPanelGeneralProgram.Name = "m_tableLayoutPanelGeneralProgram";
             this.m_tableLayoutPanelGeneralProgram.RowCount = 1;
@@ -175,7 +175,7 @@ namespace SecurityCoder.Forms
             this.m_tableLayoutPanelGeneralReader.Controls.Add(this.mComboBoxGeneralReader, 0, 0);
             this.m_tableLayoutPanelGeneralReader.Controls.Add(this.mButtonGeneralReaderRefresh, 1, 0);
             this.m_tableLayoutPanelGeneralReader.Controls.Add(this.mCheckBoxGeneralReaderAnnounceWithBuzzer, 0, 1);
-            this.m_tableLayoutPanelGeneralReader.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.m_tableLayoutPanelGeneralReader.Dock = System.Windows.Forms.DockStyle.Top;
             this.m_tableLayoutPanelGeneralReader.Location = new System.Drawing.Point(3, 16);
             this.m_tableLayoutPanelGeneralReader.Name = "m_tableLayoutPanelGeneralReader";
             this.m_tableLayoutPanelGeneralReader.RowCount = 2;
