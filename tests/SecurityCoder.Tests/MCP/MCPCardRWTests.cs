@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using MCP;
 using Xunit;
@@ -11,37 +10,25 @@ namespace SecurityCoder.Tests.MCPTests
     /// The COM caller's jobs through MCPCardRW. Runs under stubs/reader/start.sh (READER_PORT,
     /// READER_DIR, READER_CONTROL).
     /// </summary>
-    public class MCPCardRWTests : IMCPCallBacks, IDisposable
+    public class MCPCardRWTests : ReaderTest, IMCPCallBacks
     {
         private readonly List<string[]> mListCallBacks = new List<string[]>();
-        private readonly string mStrDirectory = Environment.CurrentDirectory;
         private readonly MCPCardRW mMCPCardRW = new MCPCardRW();
 
         public MCPCardRWTests()
         {
-            Environment.CurrentDirectory = Environment.GetEnvironmentVariable("READER_DIR") ?? mStrDirectory;
             // USER card, sector 1, block 0, SEND_SECTOR_DATA_AFTER_LOGGED_IN, the transport key added to the list
             string tStrKeys = "A0 A1 A2 A3 A4 A5;Old key";
             string tStrKeyUser = "11 22 33 44 55 66";
             string tStrUserData = "01 02 03 04 05";
             string tStrKeyUserDesc = "User key";
-            Assert.Equal(0, mMCPCardRW.SetCardRWOptions(this, 0, int.Parse(Environment.GetEnvironmentVariable("READER_PORT") ?? "7"), 1, 0, 1, 1, ref tStrKeys, ref tStrKeyUser, ref tStrUserData, ref tStrKeyUserDesc));
-        }
-
-        public void Dispose()
-        {
-            Environment.CurrentDirectory = mStrDirectory;
+            Assert.Equal(0, mMCPCardRW.SetCardRWOptions(this, 0, Port, 1, 0, 1, 1, ref tStrKeys, ref tStrKeyUser, ref tStrUserData, ref tStrKeyUserDesc));
         }
 
         public int SetStrInfo(int ProcType, ref string Value1, ref string Value2, ref string CardID)
         {
             mListCallBacks.Add(new string[] { ProcType.ToString(), Value1, Value2, CardID });
             return 0;
-        }
-
-        private static void Field(string tStrLine)
-        {
-            File.WriteAllText(Environment.GetEnvironmentVariable("READER_CONTROL"), tStrLine + "\n");
         }
 
         // the information messages (1000) without the progress ones: "code value card"
@@ -56,7 +43,7 @@ namespace SecurityCoder.Tests.MCPTests
         public void GetCommListsReader()
         {
             Assert.Equal(0, mMCPCardRW.CardProcessing(-2, this));
-            Assert.Contains(mListCallBacks, c => c[0] == "-2" && c[1] == Environment.GetEnvironmentVariable("READER_PORT") && c[2].StartsWith("PAC-PU"));
+            Assert.Contains(mListCallBacks, c => c[0] == "-2" && c[1] == Port.ToString() && c[2].StartsWith("PAC-PU"));
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.IO;
 using System.Threading;
 using ObrivioUtilities;
 using SecurityCoderRW;
@@ -10,30 +9,6 @@ using Xunit;
 
 namespace SecurityCoder.Tests.SecurityCoderTests
 {
-    /// <summary>
-    /// Runs under stubs/reader/start.sh (READER_PORT, READER_DIR, READER_CONTROL); each test uses cards of its own.
-    /// </summary>
-    public abstract class ReaderTest : IDisposable
-    {
-        internal static readonly int Port = int.Parse(Environment.GetEnvironmentVariable("READER_PORT") ?? "7");
-        private readonly string mStrDirectory = Environment.CurrentDirectory;
-
-        protected ReaderTest()
-        {
-            Environment.CurrentDirectory = Environment.GetEnvironmentVariable("READER_DIR") ?? mStrDirectory;
-        }
-
-        public virtual void Dispose()
-        {
-            Environment.CurrentDirectory = mStrDirectory;
-        }
-
-        internal static void Field(string tStrLine)
-        {
-            File.WriteAllText(Environment.GetEnvironmentVariable("READER_CONTROL"), tStrLine + "\n");
-        }
-    }
-
     public class CardRWTests : ReaderTest
     {
         private static readonly byte[] KeyA = { 0xA1, 0xA2, 0xA3, 0xA4, 0xA5, 0xA6 };
