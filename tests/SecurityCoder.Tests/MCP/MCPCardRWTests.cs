@@ -87,6 +87,18 @@ namespace SecurityCoder.Tests.MCPTests
         }
 
         [Fact]
+        public void StopEndsWaitCardAsAborted()
+        {
+            Field("remove");
+            System.Threading.Tasks.Task<int> tTaskWait = System.Threading.Tasks.Task.Run(() => mMCPCardRW.CardProcessing(6, this));
+            System.Threading.Thread.Sleep(1000);
+            Assert.False(tTaskWait.IsCompleted);
+            Assert.Equal(0, mMCPCardRW.CardProcessing(-1, this));
+            Assert.Equal(1, tTaskWait.Result);
+            Assert.Contains(mListCallBacks, c => c[0] == "-1001" && c[1] == "-1003");
+        }
+
+        [Fact]
         public void UnknownOperationReturns42()
         {
             Assert.Equal(42, mMCPCardRW.CardProcessing(99, this));
