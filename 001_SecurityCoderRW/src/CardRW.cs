@@ -488,7 +488,7 @@ namespace SecurityCoderRW {
 				}
 				throw;
 			} finally {
-				OnProgressStatusChanged(CardRW.OperationsTypes.NOP, CardRW.OperationsStatus.SUCCEED, 100);
+				OnProgressStatusChanged(CardRW.OperationsTypes.NOP, this.mBoolOperationSucceed ? CardRW.OperationsStatus.SUCCEED : CardRW.OperationsStatus.FAILED, 100);
 				this.mPACPL.Disconnect();
 			}
 		}
@@ -759,7 +759,7 @@ namespace SecurityCoderRW {
 				}
 				throw;
 			} finally {
-				OnProgressStatusChanged(CardRW.OperationsTypes.NOP, CardRW.OperationsStatus.SUCCEED, 100);
+				OnProgressStatusChanged(CardRW.OperationsTypes.NOP, this.mBoolOperationSucceed ? CardRW.OperationsStatus.SUCCEED : CardRW.OperationsStatus.FAILED, 100);
 				this.mPACPL.Disconnect();
 			}
 		}
@@ -1072,7 +1072,7 @@ namespace SecurityCoderRW {
 				}
 				throw;
 			} finally {
-				OnProgressStatusChanged(CardRW.OperationsTypes.NOP, CardRW.OperationsStatus.SUCCEED, 100);
+				OnProgressStatusChanged(CardRW.OperationsTypes.NOP, this.mBoolOperationSucceed ? CardRW.OperationsStatus.SUCCEED : CardRW.OperationsStatus.FAILED, 100);
 				this.mPACPL.Disconnect();
 			}
 		}
@@ -1307,7 +1307,7 @@ namespace SecurityCoderRW {
 				}
 				throw;
 			} finally {
-				OnProgressStatusChanged(CardRW.OperationsTypes.NOP, CardRW.OperationsStatus.SUCCEED, 100);
+				OnProgressStatusChanged(CardRW.OperationsTypes.NOP, this.mBoolOperationSucceed ? CardRW.OperationsStatus.SUCCEED : CardRW.OperationsStatus.FAILED, 100);
 				this.mPACPL.Disconnect();
 			}
 		}
@@ -1582,7 +1582,7 @@ namespace SecurityCoderRW {
 				}
 				throw;
 			} finally {
-				OnProgressStatusChanged(CardRW.OperationsTypes.NOP, CardRW.OperationsStatus.SUCCEED, 100);
+				OnProgressStatusChanged(CardRW.OperationsTypes.NOP, this.mBoolOperationSucceed ? CardRW.OperationsStatus.SUCCEED : CardRW.OperationsStatus.FAILED, 100);
 				this.mPACPL.Disconnect();
 			}
 		}
@@ -1781,7 +1781,7 @@ namespace SecurityCoderRW {
 				}
 				throw;
 			} finally {
-				OnProgressStatusChanged(CardRW.OperationsTypes.NOP, CardRW.OperationsStatus.SUCCEED, 100);
+				OnProgressStatusChanged(CardRW.OperationsTypes.NOP, this.mBoolOperationSucceed ? CardRW.OperationsStatus.SUCCEED : CardRW.OperationsStatus.FAILED, 100);
 				this.mPACPL.Disconnect();
 			}
 		}
