@@ -151,7 +151,7 @@ namespace TormeRa.Devices.CAN
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (mUShortSubdeviceType << 16) | ((mBoolConditionalReadEnabled ? 1 : 0) << 8) | mByteConditionalReadTime;
         }
 
         #endregion
