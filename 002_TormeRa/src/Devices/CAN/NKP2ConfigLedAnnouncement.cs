@@ -243,7 +243,17 @@ namespace TormeRa.Devices.CAN
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + this.mBoolEnabled.GetHashCode();
+                hash = hash * 31 + this.mIntCyclicPaternLen;
+                hash = hash * 31 + this.mIntCycleDivider;
+                hash = hash * 31 + this.mUShortPaternLEDRed;
+                hash = hash * 31 + this.mUShortPaternLEDGreen;
+                hash = hash * 31 + this.mUShortPaternBuzzer;
+                return hash;
+            }
         }
 
         #endregion
