@@ -507,7 +507,27 @@ namespace TormeRa.Devices.CAN
 
         public override int GetHashCode()
         {
-            return base.GetHashCode(); 
+            unchecked
+            {
+                int liHash = (int)mPortDirectionsAllowed;
+                liHash = liHash * 31 + (int)mPortDirection;
+                liHash = liHash * 31 + (int)mPolarityType;
+                liHash = liHash * 31 + (int)mTriggerType;
+                if (mPortDirection == PortsDirections.OUTPUT)
+                {
+                    liHash = liHash * 31 + (int)mOutputModeType;
+                    liHash = liHash * 31 + (int)mOutputType;
+                    liHash = liHash * 31 + mByteOutputWaveLow;
+                    liHash = liHash * 31 + mByteOutputWaveHoldUp;
+                    liHash = liHash * 31 + mByteOutputWaveHigh;
+                }
+                else
+                {
+                    liHash = liHash * 31 + (int)mInputType;
+                    liHash = liHash * 31 + mByteInputTimeDelay;
+                }
+                return liHash;
+            }
         }
         #endregion
         #region Operatos
