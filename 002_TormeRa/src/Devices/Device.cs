@@ -363,11 +363,11 @@ namespace TormeRa.Devices
                                 {
                                     tFrameAnswer = new Frame(mCommunicationInterface.ReceiveFrame());
 
-                                    // A matching command code ends the wait only when the sent
-                                    // frame is itself marked as an answer. A frame whose code does
+                                    // A matching command code ends the wait only when the received
+                                    // frame is marked as an answer. A frame whose code does
                                     // not match is passed on as an ordinary received frame, so
                                     // unsolicited traffic still reaches FrameReceived.
-                                    if (tFrameAnswer.Command == tFrameCommand.Command && tFrameCommand.IsAnswer)
+                                    if (tFrameAnswer.Command == tFrameCommand.Command && tFrameAnswer.IsAnswer)
                                     {
                                         return;
                                     }
@@ -531,7 +531,8 @@ namespace TormeRa.Devices
 
                         if (mOperationState == OperationsStates.NO_OPERATION && mBoolQueueSenderEnabled)
                         {
-                            QueueSenderStart();
+                            if (mBackgroundWorkerQueueSender == null || !mBackgroundWorkerQueueSender.IsBusy)
+                                QueueSenderStart();
                         }
                         else
                         {
@@ -788,7 +789,7 @@ namespace TormeRa.Devices
         {
             try
             {
-                if (mThread != null && mThread.IsAlive)
+                if (mThread != null && mThread.IsAlive && mThread != Thread.CurrentThread)
                 {
                     ThreadState tTheardState = mThread.ThreadState;
 
