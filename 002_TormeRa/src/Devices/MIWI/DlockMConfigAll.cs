@@ -270,17 +270,19 @@ namespace TormeRa.Devices.MIWI
 		}
 		
 		/// <summary>
-		/// ReadElementString expects these elements in exactly this order. The null format provider
+		/// The values are read from attributes of the wrapper element. The null format provider
 		/// makes parsing use the current culture, and any value outside the field's type range
 		/// throws.
 		/// </summary>
 		public virtual void ReadXml( XmlReader reader )
 		{
-			mByteInformFlags 			= byte.Parse( reader.ReadElementString( "InformFlags" ), null );
-			mByteBuzzerVolume			= byte.Parse( reader.ReadElementString( "BuzzerVolume" ), null );
-			mIntSignalPeriod			= Int32.Parse( reader.ReadElementString( "SignalPeriod" ), null );
-			mByteTimeOpenDoor			= byte.Parse( reader.ReadElementString( "TimeOpenDoor" ), null );
-			mByteTimeToDoorNotClosedAlarm	= byte.Parse( reader.ReadElementString( "TimeToDoorNotClosedAlarm" ), null );
+			reader.MoveToContent();
+			mByteInformFlags 			= byte.Parse( reader.GetAttribute( "InformFlags" ), null );
+			mByteBuzzerVolume			= byte.Parse( reader.GetAttribute( "BuzzerVolume" ), null );
+			mIntSignalPeriod			= Int32.Parse( reader.GetAttribute( "SignalPeriod" ), null );
+			mByteTimeOpenDoor			= byte.Parse( reader.GetAttribute( "TimeOpenDoor" ), null );
+			mByteTimeToDoorNotClosedAlarm	= byte.Parse( reader.GetAttribute( "TimeToDoorNotClosedAlarm" ), null );
+			reader.Skip();
 		}
 		
 		public virtual void WriteXml( XmlWriter writer )
