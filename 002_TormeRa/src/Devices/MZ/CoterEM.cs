@@ -341,7 +341,8 @@ namespace TormeRa.Devices.MZ
                             // restart operation if it is enabled
                             if ((mOperationState == OperationsStates.NO_OPERATION) && (mBoolQueueSenderEnabled))
 							{
-								QueueSenderStart();
+								if (mBackgroundWorkerQueueSender == null || !mBackgroundWorkerQueueSender.IsBusy)
+									QueueSenderStart();
 							}
 							else
 							{
