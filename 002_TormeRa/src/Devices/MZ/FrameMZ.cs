@@ -51,12 +51,12 @@ namespace TormeRa.Devices.MZ
         protected int mIntDeviceID = -1;
 
         /// <summary>
-        /// The default DeviceID is random in 0..Int32.MaxValue-1. The seed is the current
-        /// millisecond, so instances made within the same millisecond get the same ID.
+        /// The default DeviceID is random in 0..Int32.MaxValue-1. The seed is taken from a new
+        /// Guid.
         /// </summary>
         public CoterEMConfigMiWi()
         {
-            Random tRandom = new Random(DateTime.Now.Millisecond);
+            Random tRandom = new Random(Guid.NewGuid().GetHashCode());
             mIntDeviceID = (int)tRandom.Next(Int32.MaxValue);
         }
 
@@ -168,8 +168,7 @@ namespace TormeRa.Devices.MZ
             return new CoterEMConfigMiWi(this);
         }
         /// <summary>
-        /// Value equality over all five fields. GetHashCode still uses object identity, so equal
-        /// instances can hash differently in dictionaries.
+        /// Value equality over all five fields. GetHashCode is computed from the same fields.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -220,7 +219,8 @@ namespace TormeRa.Devices.MZ
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.mIntDeviceID ^ (this.mUShortNetworkID << 16) ^ unchecked((int)this.mUIntChannel)
+                ^ ((int)this.mTXPower << 8) ^ (int)this.mMiWiBaudrates;
         }
 
         /// <summary>
@@ -346,7 +346,7 @@ namespace TormeRa.Devices.MZ
             return new CoterEMConfigKey(this);
         }
         /// <summary>
-        /// Compares the key byte by byte. The hash is by identity, as with CoterEMConfigMiWi.
+        /// Compares the key byte by byte. The hash is by identity.
         /// </summary>
         public override bool Equals(object obj)
         {
