@@ -929,7 +929,7 @@ namespace TormeRa.Devices.MZ2
                 throw;
             }
             finally
-            {   OnProgressStatusChanged(0, OperationsStatus.SUCCEED, 100); // Events are displayed in progress event handler during event read operation
+            {   OnProgressStatusChanged(0, (mBoolOperationSucceed ? OperationsStatus.SUCCEED : OperationsStatus.FAILED), 100); // Events are displayed in progress event handler during event read operation
                 if (!boolConnectedBaseBeforeStart) Disconnect();
             }
         }
