@@ -147,7 +147,7 @@ namespace TormeRa.Devices.MZ2
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return mStrField.GetHashCode();
 		}
 		
 		/// <summary>
