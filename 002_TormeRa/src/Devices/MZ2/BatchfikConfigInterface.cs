@@ -287,7 +287,19 @@ namespace TormeRa.Devices.MZ2
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			unchecked
+			{
+				int tIntHash = mStrNetbiosName.GetHashCode();
+				tIntHash = tIntHash * 31 + mBoolDHCPEnabled.GetHashCode();
+				tIntHash = tIntHash * 31 + mIPAddressIP.GetHashCode();
+				tIntHash = tIntHash * 31 + mIPAddressMask.GetHashCode();
+				tIntHash = tIntHash * 31 + mIPAddressGateway.GetHashCode();
+				tIntHash = tIntHash * 31 + mIPAddressDNS1.GetHashCode();
+				tIntHash = tIntHash * 31 + mIPAddressDNS2.GetHashCode();
+				tIntHash = tIntHash * 31 + mIPAddressDefaultIP.GetHashCode();
+				tIntHash = tIntHash * 31 + mIPAddressDefaultMask.GetHashCode();
+				return tIntHash;
+			}
 		}
 		/// <summary>
 		/// Equals to the specified x and y.
