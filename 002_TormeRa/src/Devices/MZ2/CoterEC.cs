@@ -383,6 +383,7 @@ namespace TormeRa.Devices.MZ2
                             }
                             catch
                             {
+                                mCommunicationInterface.Close();
                             }
                         }
                         else
@@ -391,7 +392,8 @@ namespace TormeRa.Devices.MZ2
                             if ((OperationsStates.NO_OPERATION == mOperationState) &&
                                 (true == mBoolQueueSenderEnabled))
                             {
-                                QueueSenderStart();
+                                if (mBackgroundWorkerQueueSender == null || !mBackgroundWorkerQueueSender.IsBusy)
+                                    QueueSenderStart();
                             }
                             else
                             {
