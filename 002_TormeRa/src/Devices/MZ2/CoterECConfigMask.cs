@@ -163,9 +163,9 @@ namespace TormeRa.Devices.MZ2
 
 		public override int GetHashCode()
 		{
-			// Combines the identity-based base hash with the ID, so two masks that compare equal
-			// can still give different hash codes.
-			return base.GetHashCode() ^ this.mIntID;
+			// Combines the ID with the MIDE flag, so two masks that compare equal
+			// give the same hash code.
+			return this.mIntID.GetHashCode() ^ this.mBoolMide.GetHashCode();
 		}
 
 		public static bool operator ==(CoterECConfigMask x, CoterECConfigMask y)
