@@ -386,10 +386,9 @@ namespace TormeRa.Devices.NX
         /// </summary>
         public virtual void ReadXml(System.Xml.XmlReader tXmlReader)
         {
-            // A missing attribute passes null to Parse, which throws. The empty catch then stops
-            // reading at that point: fields read before the failure keep their new values, and all
-            // later fields keep their previous ones. A partial document therefore yields a mixed
-            // configuration with no error reported.
+            // A missing attribute passes null to Parse, which throws. Reading stops at that point:
+            // fields read before the failure keep their new values, and all later fields keep their
+            // previous ones. The exception is passed on to the caller.
             try
             {
                 mMWD7ConfigInterface.BaudrateRS232 = (CommunicationInterfaceConfigSerial.Baudrates)int.Parse(tXmlReader.GetAttribute("BaudrateRS232"));
@@ -454,6 +453,7 @@ namespace TormeRa.Devices.NX
             }
             catch
             {
+                throw;
             }
         }
 
