@@ -188,12 +188,11 @@ namespace TormeRa.Devices.NX
 
 
 		/// <summary>
-		/// Uses the reference hash while Equals compares fields, so equal instances can give
-		/// different hashes.
+		/// Combines the fields that Equals compares, so equal instances give the same hash.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return (int)mStateType ^ ((int)mFormatType << 8) ^ ((int)mReturnModeFlags << 16);
 		}
 
 
