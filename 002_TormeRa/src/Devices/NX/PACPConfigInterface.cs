@@ -109,7 +109,7 @@ namespace TormeRa.Devices.NX
 		}
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return ((int)mInterfaceType << 16) ^ (mByteDeviceAddressRS232 << 8) ^ mBaudrateRS232.GetHashCode();
 		}
 		public static bool operator ==(PACPConfigInterface x, PACPConfigInterface y)
 		{
