@@ -102,7 +102,7 @@ namespace TormeRa.Devices.NX
 		}
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return ((int)mTransponderType << 8) ^ mByteGain;
 		}
 		public static bool operator ==(PACPConfigTransponder x, PACPConfigTransponder y)
 		{
