@@ -482,11 +482,10 @@ namespace TormeRa.Devices.NX
             // Power-cycles the card, then selects it in halted mode so the card is freshly
             // selected before the MfPlus commands.
             CardReset();
-            byteTabData = Select(true);
+            byteTabData = Select(true) ?? new byte[0];
 
-            // When fewer than two bytes come back, the stored RFID becomes empty. Reading
-            // byteTabData[1] below then throws if the reply is shorter than 2 bytes, and a null
-            // reply throws immediately.
+            // When fewer than two bytes come back, the stored RFID becomes empty and false is
+            // returned.
             if(byteTabData.Length>=2)
                 byteTabTmp = new byte[byteTabData.Length - 2];
 
@@ -495,6 +494,8 @@ namespace TormeRa.Devices.NX
 
             mByteTabRFID = byteTabTmp;
 
+            if (byteTabData.Length < 2)
+                return false;
             byte type = byteTabData[1];
             if (type != 0xdf)
                 return false;
@@ -526,7 +527,7 @@ namespace TormeRa.Devices.NX
                     if (frameAnswer.Status == 0xe0)
                     {
                         CardReset();
-                        byteTabData = Select(true);
+                        byteTabData = Select(true) ?? new byte[0];
 
                         if (byteTabData.Length >= 2)
                             byteTabTmp = new byte[byteTabData.Length - 2];
@@ -536,6 +537,8 @@ namespace TormeRa.Devices.NX
 
                         mByteTabRFID = byteTabTmp;
 
+                        if (byteTabData.Length < 2)
+                            return false;
                         type = byteTabData[1];
                         if (type != 0xdf)
                             return false;
