@@ -537,13 +537,6 @@ namespace TormeRa.Devices.NX
           tByteTab[8] = (byte)( ( ( byteCond3 & 0x0F ) << 4 ) | ( byteCond2 & 0x0F ) );
           tByteTab[9] = 0x69;
 
-          tByteTab[10] = 0x00;
-          tByteTab[11] = 0x00;
-          tByteTab[12] = 0x00;
-          tByteTab[13] = 0x00;
-          tByteTab[14] = 0x00;
-          tByteTab[15] = 0x00;
-
           for ( int sectorNum = 0; sectorNum < sectorTotal; sectorNum++ )
           {
             // Error in login to the mifare sector
@@ -708,7 +701,14 @@ namespace TormeRa.Devices.NX
       }
       finally
       {
-        OnProgressStatusChanged( 0, Device.OperationsStatus.SUCCEED, 100 );
+        if ( mBoolOperationSucceed )
+        {
+          OnProgressStatusChanged( 0, Device.OperationsStatus.SUCCEED, 100 );
+        }
+        else
+        {
+          OnProgressStatusChanged( 0, Device.OperationsStatus.FAILED, 100 );
+        }
       }
     }
 
@@ -881,7 +881,14 @@ namespace TormeRa.Devices.NX
       }
       finally
       {
-        OnProgressStatusChanged( 0, Device.OperationsStatus.SUCCEED, 100 );
+        if ( mBoolOperationSucceed )
+        {
+          OnProgressStatusChanged( 0, Device.OperationsStatus.SUCCEED, 100 );
+        }
+        else
+        {
+          OnProgressStatusChanged( 0, Device.OperationsStatus.FAILED, 100 );
+        }
       }
     }
 
@@ -1040,7 +1047,14 @@ namespace TormeRa.Devices.NX
       }
       finally
       {
-        OnProgressStatusChanged( 0, Device.OperationsStatus.SUCCEED, 100 );
+        if ( mBoolOperationSucceed )
+        {
+          OnProgressStatusChanged( 0, Device.OperationsStatus.SUCCEED, 100 );
+        }
+        else
+        {
+          OnProgressStatusChanged( 0, Device.OperationsStatus.FAILED, 100 );
+        }
       }
     }
 
