@@ -93,8 +93,8 @@ namespace TormeRa.Devices.NX
 
         public override int GetHashCode()
         {
-            // Uses reference identity, not the state value.
-            return base.GetHashCode();
+            // Based on the state value, consistent with Equals.
+            return mState.GetHashCode();
         }
 
         public static bool operator ==(UWM4ConfigAccessControlModule x, UWM4ConfigAccessControlModule y)
