@@ -443,9 +443,8 @@ namespace TormeRa.Devices.NX
             }
             catch
             {
-                // Every parse failure ends here without rethrowing, so a partly read file gives a
-                // mixed configuration with no error reported.
-                ;
+                // Every parse failure is passed on to the caller.
+                throw;
             }
         }
         //----------------------------------------------------------------------------
