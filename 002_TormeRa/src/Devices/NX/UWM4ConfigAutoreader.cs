@@ -56,7 +56,7 @@ namespace TormeRa.Devices.NX
         public const byte FORMAT_MASK               = 0x01;
         public const byte RETURN_MODE_FLAGS_MASK    = 0x06;
         public const byte END_OF_LINE_MASK          = 0x10;
-        public const byte EXTRA_FLAGS_MASK          = 0x08;
+        public const byte EXTRA_FLAGS_MASK          = 0x80;
 
         #region Defaults
         private TriggerTypes        mTriggerType                    = TriggerTypes.WHEN_OFFLINE_TIMEOUT_DEVICE;
@@ -214,8 +214,8 @@ namespace TormeRa.Devices.NX
                 tByteFlags |= (int)mFormatType;
                 tByteFlags |= (int)mReturnModeFlags;
                 tByteFlags |= (int)mEndOfLineType;
-                // STARTS_WITH_M is 0x80, but EXTRA_FLAGS_MASK is 0x08, so this bit is written out
-                // but dropped again when the block is read back.
+                // STARTS_WITH_M is 0x80, matching EXTRA_FLAGS_MASK, so this bit is written out
+                // and kept again when the block is read back.
                 tByteFlags |= (int)mExtraFlags;
                 tTab[3] = (byte)tByteFlags;
                 tTab[4] = (byte)mInformTypeBuzzer;
