@@ -139,9 +139,15 @@ namespace TormeRa.Devices.NX
 
         public override int GetHashCode()
         {
-            // Uses reference identity, so two instances that compare equal can still give
-            // different hash codes.
-            return base.GetHashCode();
+            // Built from the same fields that Equals compares, so equal instances give equal
+            // hash codes.
+            unchecked
+            {
+                int tHash = ((int)mInterfaceType).GetHashCode();
+                tHash = tHash * 31 + mByteDeviceAddressRS485.GetHashCode();
+                tHash = tHash * 31 + mBaudrateRS485.GetHashCode();
+                return tHash;
+            }
         }
 
         public static bool operator ==(UWM4ConfigInterface x, UWM4ConfigInterface y)
