@@ -180,12 +180,11 @@ namespace TormeRa.Devices.NX
         }
 
         /// <summary>
-        /// The hash comes from the object reference while Equals compares values, so equal users
-        /// may hash differently.
+        /// The hash comes from the RFID bytes, the same values Equals compares.
         /// </summary>
         public override int GetHashCode()
         {
-            return (base.GetHashCode());
+            return ((mByteTabRFID[0] << 24) | (mByteTabRFID[1] << 16) | (mByteTabRFID[2] << 8) | mByteTabRFID[3]);
         }
 
         public static bool operator ==(UWM4ConfigUser x, UWM4ConfigUser y)
