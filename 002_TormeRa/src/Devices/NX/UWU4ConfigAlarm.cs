@@ -167,8 +167,8 @@ namespace TormeRa.Devices.NX
 		/// <returns>hashcode</returns>
 		public override int GetHashCode()
 		{
-			// The hash code comes from the base implementation, not from the delays.
-			return base.GetHashCode();
+			// The hash code comes from the two delays compared in Equals.
+			return (mByteDelayEntrance << 8) | mByteDelayExit;
 		}
 
 		/// <summary>
