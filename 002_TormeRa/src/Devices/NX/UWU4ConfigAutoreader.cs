@@ -134,7 +134,7 @@ namespace TormeRa.Devices.NX
 		/// <summary>
 		/// mask dalsich priznaku
 		/// </summary>
-		public const byte EXTRA_FLAGS_MASK = 0x08;
+		public const byte EXTRA_FLAGS_MASK = 0x80;
 		
 		//hodnota
 
@@ -429,7 +429,7 @@ namespace TormeRa.Devices.NX
 						mFormatType = (FormatTypes)(tByte & FORMAT_MASK);
 						mReturnModeFlags = (ReturnModeFlags)(tByte & RETURN_MODE_FLAGS_MASK);
 						mEndOfLineType = (EndOfLineTypes)(tByte & END_OF_LINE_MASK);
-						// Only the bits selected by EXTRA_FLAGS_MASK (0x08) are kept here. A bit
+						// Only the bits selected by EXTRA_FLAGS_MASK (0x80) are kept here. A bit
 						// outside that mask in byte 3 is dropped on reading.
 						mExtraFlags = (ExtraFlags)(tByte & EXTRA_FLAGS_MASK);
 						mInformTypeBuzzer = (InformTypes)value[4];
