@@ -194,9 +194,8 @@ namespace TormeRa.Devices.NX
 		/// <returns>hashcode</returns>
 		public override int GetHashCode()
 		{
-			// The hash code comes from the base implementation and is not built from the fields
-			// that Equals compares.
-			return base.GetHashCode();
+			// The hash code is built from the same fields that Equals compares.
+			return ((int)mInterfaceType << 16) ^ (mByteDeviceAddressRS485 << 8) ^ ((int)mBaudrateRS485).GetHashCode();
 		}
 
 		/// <summary>
