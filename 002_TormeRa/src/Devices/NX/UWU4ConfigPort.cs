@@ -660,8 +660,24 @@ namespace TormeRa.Devices.NX
 		/// <returns>hashcode</returns>
 		public override int GetHashCode()
 		{
-			// The hash code comes from the base implementation, not from the compared fields.
-			return base.GetHashCode();
+			// The hash code comes from the same fields that Equals compares.
+			unchecked
+			{
+				int tHash = 17;
+				tHash = tHash * 31 + (int)mDirectionAllowed;
+				tHash = tHash * 31 + (int)mDirection;
+				tHash = tHash * 31 + (int)mOutputType;
+				tHash = tHash * 31 + (int)mOutputPolarityType;
+				tHash = tHash * 31 + (int)mOutputTriggerType;
+				tHash = tHash * 31 + (int)mOutputSignalType;
+				tHash = tHash * 31 + mByteOutputWaveHoldUp;
+				tHash = tHash * 31 + mByteOutputWaveLow;
+				tHash = tHash * 31 + mByteOutputWaveHigh;
+				tHash = tHash * 31 + (int)mInputTriggerType;
+				tHash = tHash * 31 + (int)mInputType;
+				tHash = tHash * 31 + mByteInputDelay;
+				return tHash;
+			}
 		}
 
 		/// <summary>
