@@ -159,8 +159,8 @@ namespace TormeRa.Devices.NX
 		/// <returns>hashcode</returns>
 		public override int GetHashCode()
 		{
-			// The hash code comes from the base implementation and is not derived from the gain.
-			return base.GetHashCode();
+			// The hash code is derived from the gain, matching Equals.
+			return mByteGain.GetHashCode();
 		}
 
 		/// <summary>
