@@ -242,7 +242,13 @@ namespace TormeRa.Devices.NX
 		}
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			unchecked
+			{
+				int hash = (int)mRightsFlags;
+				for (int i = 0; i < RFID_LENGTH; i++)
+					hash = hash * 31 + mByteTabRFID[i];
+				return hash;
+			}
 		}
 		public static bool operator == (UWU4ConfigUser x, UWU4ConfigUser y)
 		{
