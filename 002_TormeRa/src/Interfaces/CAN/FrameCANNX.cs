@@ -327,15 +327,15 @@ namespace TormeRa.Interfaces.CAN
             // Extract flag of CAN frame.
             if ((frame.ID & FLAG_COMMAND) == 0)
             {
-                // Unlike the byte[] constructor, the branch below takes the trailing op code from
-                // command frames, not answers. This makes the two parsers disagree on the same ID.
+                // Bit 27 set marks a command. When it is clear the frame is treated as an answer,
+                // and the branch below takes the trailing op code, as the byte[] constructor does.
                 mBoolAnswer = true;
             }
 
             // Extract command.
             this.mIntCommand = (frame.ID >> OFFSET_COMMAND) & 0x1FF;
 
-            if (!this.mBoolAnswer)
+            if (this.mBoolAnswer)
             {
                 if (frame.Data.Length <= 0)
                 {
