@@ -230,6 +230,13 @@ namespace TormeRa.Interfaces
                 int intDataRead = mSocket.EndReceive(iAsyncResult);
                 int intIndex = 0;
 
+                // Zero bytes means the remote side closed the connection.
+                if (intDataRead == 0)
+                {
+                    Close();
+                    return;
+                }
+
                 // reset transmission delay
                 mIntTransmitionDelay = mCommunicationInterfaceConfig.DelayTransmition;
 
