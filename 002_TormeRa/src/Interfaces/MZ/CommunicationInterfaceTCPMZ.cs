@@ -86,6 +86,13 @@ namespace TormeRa.Interfaces.MZ
                 // Ensure all receiving data.
                 int tIntNumberOfBytesReceived = this.mSocket.EndReceive(iAsyncResult);
 
+                // Zero bytes means the remote peer closed the connection.
+                if (tIntNumberOfBytesReceived == 0)
+                {
+                    Close();
+                    return;
+                }
+
                 // Reset timer time control variables.
                 this.mIntTransmitionDelay = this.mCommunicationInterfaceConfig.DelayTransmition;
                 this.mIntTimerFrame = 0;
@@ -239,9 +246,12 @@ namespace TormeRa.Interfaces.MZ
                                     else
                                     {
                                         // A lone IAC followed by another byte breaks the escape
-                                        // rule; the frame is marked bad.
+                                        // rule; the frame is marked bad, and that byte is read
+                                        // again as the start of the next frame.
                                         if (m_receivedLastByte == MZ_FRAMING_OVERHEAD_BYTE)
                                         {
+                                            receivedBytes--;
+                                            tByteRx = MZ_FRAMING_OVERHEAD_BYTE;
                                             mIntByteCount = FrameMZ.LENGTH_FRAME_COMMAND_MIN;
                                             this.mDataFrameActual.mByteTabData[FrameMZ.INDEX_DATA_LENGTH] = 0x00;
                                             m_byteCountOfDataToReceive = 0;
@@ -276,6 +286,7 @@ namespace TormeRa.Interfaces.MZ
                                     CopyFrameToRxBuffer(status);
                                 }
 
+                                status = InterfaceStatus.PROPERLY_FRAME;
                                 m_analizeState = AnalizeState.SM_ANALIZE_DATA;
                                 break;
                         }
