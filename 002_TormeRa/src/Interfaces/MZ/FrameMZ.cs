@@ -112,6 +112,11 @@ namespace TormeRa.Interfaces.MZ
         /// </summary>
         private int m_frameID;
 
+        /// <summary>
+        /// Shared generator used for all frame IDs.
+        /// </summary>
+        private static readonly Random s_random = new Random();
+
         #endregion
 
         #region Constructors.
@@ -362,19 +367,22 @@ namespace TormeRa.Interfaces.MZ
         /// </summary>
         public void RegenerateFrameID()
         {
-            // Two calls made close in time may seed alike and give the same ID.
-            Random tRandom = new Random();
+            // One shared generator is used so that frames made close in time get different IDs.
+            Random tRandom = s_random;
 
-            // Generate consistent identification...
-            do
+            lock (tRandom)
             {
-                // The range is 0–65534; 0 and any value with an 0xFF byte are drawn again.
-                this.m_frameID = tRandom.Next(65535);
+                // Generate consistent identification...
+                do
+                {
+                    // The range is 0–65534; 0 and any value with an 0xFF byte are drawn again.
+                    this.m_frameID = tRandom.Next(65535);
+                }
+                while ((this.m_frameID == 0)
+                    || ((byte)((this.m_frameID >> 8) & 0xFF) == FrameMZ.IAC)
+                    || ((byte)((this.m_frameID) & 0xFF) == FrameMZ.IAC)
+                    );
             }
-            while ((this.m_frameID == 0)
-                || ((byte)((this.m_frameID >> 8) & 0xFF) == FrameMZ.IAC)
-                || ((byte)((this.m_frameID) & 0xFF) == FrameMZ.IAC)
-                );
         }
     }
 }
