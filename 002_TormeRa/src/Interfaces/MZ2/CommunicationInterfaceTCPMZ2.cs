@@ -56,6 +56,12 @@ namespace TormeRa.Interfaces.MZ2
             {
                 Int32 receivedBytesThisTime = mSocket.EndReceive(iAsyncResult);
 
+                if (receivedBytesThisTime == 0)
+                {
+                    this.Close();
+                    return;
+                }
+
                 // reset transmission delay
                 mIntTransmitionDelay = mCommunicationInterfaceConfig.DelayTransmition;
 
@@ -166,6 +172,8 @@ namespace TormeRa.Interfaces.MZ2
                                         if (m_receivedLastByte == 0xff)    // received correct STX?
                                         {
                                             // received correct STX - it is not STX => broken frame
+                                            receivedFrameBytesRead--;
+                                            receivedIntByte = 0xff;
                                             mIntByteCount = 6;
                                             mDataFrameActual.mByteTabData[5] = 0;
                                             mDataFrameActual.mByteTabData[6] = 0;
@@ -191,6 +199,7 @@ namespace TormeRa.Interfaces.MZ2
                                 {
                                     this.CopyFrameToRxBuffer(frameStatus);
                                 }
+                                frameStatus = InterfaceStatus.PROPERLY_FRAME;
                                 m_analizeState = AnalizeState.SM_ANALIZE_DATA;
                                 break;
                         }
