@@ -184,9 +184,8 @@ namespace TormeRa.Interfaces.MZ2
                 tMemoryStream.WriteByte((byte)((mByteStatus) | (mBoolIsAnswer ? FLAG_ANSWER : 0)));
                 tMemoryStream.WriteByte((byte)((mIntFrameID >> 8) & 0xFF));
                 tMemoryStream.WriteByte((byte)(mIntFrameID & 0xFF));
-                // The high byte is not doubled, while the low byte is length*2 truncated. For
-                // example, 10 bytes gives 00 14.
-                tMemoryStream.WriteByte((byte)((mByteTabData.Length >> 8) & 0xFF));
+                // The two bytes hold length*2, high byte first. For example, 10 bytes gives 00 14.
+                tMemoryStream.WriteByte((byte)(((mByteTabData.Length * 2) >> 8) & 0xFF));
                 tMemoryStream.WriteByte((byte)((mByteTabData.Length * 2) & 0xFF));
 
                 for (int i = 0; i < mByteTabData.Length; i++)
