@@ -346,16 +346,20 @@ namespace TormeRa.Threads
         }
         /// <summary>
         /// Copy of the last finished round, so callers never see a half-updated round. It is read
-        /// without the lock, and only the worker thread writes this table.
+        /// under the lock, and only the worker thread writes this table.
         /// </summary>
         public DataTable DiscoverdDevicesTable
         {
             get
             {
-                DataTable dataTableDevices = this.mDataTableDiscoveredDevicesPrevious.Clone();
-                foreach (DataRow drDevice in this.mDataTableDiscoveredDevicesPrevious.Rows)
+                DataTable dataTableDevices;
+                lock (this.mObjectLocker)
                 {
-                    dataTableDevices.ImportRow(drDevice);
+                    dataTableDevices = this.mDataTableDiscoveredDevicesPrevious.Clone();
+                    foreach (DataRow drDevice in this.mDataTableDiscoveredDevicesPrevious.Rows)
+                    {
+                        dataTableDevices.ImportRow(drDevice);
+                    }
                 }
 
                 return dataTableDevices;
@@ -746,12 +750,12 @@ namespace TormeRa.Threads
                             }
                             else if (this.mIntTryCount == 0)
                             {
-                                // The snapshot is cleared without the lock. This is the only
-                                // writer and it runs on this thread, but a reader of
-                                // DiscoverdDevicesTable can see it half-filled.
-                                this.mDataTableDiscoveredDevicesPrevious.Rows.Clear();
+                                // The snapshot is cleared and refilled under the lock. This is the
+                                // only writer and it runs on this thread, and a reader of
+                                // DiscoverdDevicesTable sees either the old or the new round.
                                 lock (this.mObjectLocker)
                                 {
+                                    this.mDataTableDiscoveredDevicesPrevious.Rows.Clear();
                                     foreach (DataRow drDiscoveredTemp in this.mDataTableDiscoveredDevices.Rows)
                                     {
                                         this.mDataTableDiscoveredDevicesPrevious.ImportRow(drDiscoveredTemp);
