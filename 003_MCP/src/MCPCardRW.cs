@@ -227,7 +227,7 @@ namespace MCP
             {
                 // The error callback uses the CallBackProc from the previous call, because the new
                 // callback is assigned only at the end of the try block. On a first call that
-                // fails, CallBackProc is still null and this line throws out of the method.
+                // fails, CallBackProc is still null and no message is sent.
                 string ProcType;
                 string msg1;
                 string msg2;
@@ -236,7 +236,10 @@ namespace MCP
                 msg2 = "";
                 // Errors are sent as code -1001 with the exception text in the first argument and
                 // "100" in the second.
-                CallBackProc.SetStrInfo(-1001, ref ProcType, ref msg1, ref msg2);
+                if (CallBackProc != null)
+                {
+                    CallBackProc.SetStrInfo(-1001, ref ProcType, ref msg1, ref msg2);
+                }
                 return 1;
             }
         }
