@@ -735,7 +735,10 @@ namespace SecurityCoder
               }
             }
           }
-          catch { }
+          catch (Exception Ex)
+          {
+            MessageBox.Show(Ex.Message, LanguageDictionary.Translate("FormMain_Comment_Title_Error"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+          }
         }
         if (!klucz0NaPierwszejPozycji)
         {
@@ -1038,7 +1041,10 @@ namespace SecurityCoder
                   outputFile.Write(encrypted);
                 }
               }
-              catch { }
+              catch (Exception Ex)
+              {
+                MessageBox.Show(Ex.Message, LanguageDictionary.Translate("FormMain_Comment_Title_Error"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+              }
             }
             if (formKeys.IndexKeyUsed != -1 && formKeys.IndexKeyUsed < mArrayListKeys.Count)
             {
