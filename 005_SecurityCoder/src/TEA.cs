@@ -35,6 +35,7 @@ namespace SecurityCoder
             UInt32 count = 0;
             do
             {
+                count = 0;
                 /* set up */
                 y = tByteTab[index];
                 y <<= 8;
@@ -93,6 +94,7 @@ namespace SecurityCoder
             UInt32 count = 0xc6ef3720;
             do
             {
+                count = 0xc6ef3720;
                 y = tByteTab[index];
                 y <<= 8;
                 y += tByteTab[index + 1];
