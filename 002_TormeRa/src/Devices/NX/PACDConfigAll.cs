@@ -262,9 +262,9 @@ namespace TormeRa.Devices.NX
 
         /// <summary>
         /// Reads every value from attributes of the current element, using the names WriteXml
-        /// writes. If any attribute is missing or unparsable, the first failure ends the read
-        /// silently. Fields assigned before it keep their new values and the rest keep their old
-        /// ones, so a partial file yields a mixed configuration.
+        /// writes. If any attribute is missing or unparsable, the first failure ends the read and
+        /// is passed on. Fields assigned before it keep their new values and the rest keep their
+        /// old ones.
         /// </summary>
         public virtual void ReadXml(System.Xml.XmlReader tXmlReader)
         {
@@ -312,6 +312,7 @@ namespace TormeRa.Devices.NX
             }
             catch (Exception)
             {
+                throw;
             }
         }
 

@@ -241,8 +241,8 @@ namespace TormeRa.Devices.NX
 		/// <param name="tXmlReader">XmlReader to read object from.</param>
 		public virtual void ReadXml(System.Xml.XmlReader tXmlReader)
 		{
-			// Any missing attribute or parse failure stops reading silently; fields read before
-			// the failure keep the new values and later ones keep their old values.
+			// Any missing attribute or parse failure stops reading and is passed on; fields read
+			// before the failure keep the new values and later ones keep their old values.
 			try
 			{
 				mPACMConfigInterface.BaudrateRS232		= (CommunicationInterfaceConfigSerial.Baudrates)Int32.Parse(tXmlReader.GetAttribute("BaudrateRS232"));
@@ -271,7 +271,10 @@ namespace TormeRa.Devices.NX
 					mPACMConfigPortTab[i].OutputWaveLow			= (byte)UInt32.Parse(tXmlReader.GetAttribute("OutputWaveLow" + i.ToString()));
 				}
 			}
-			catch {}
+			catch
+			{
+				throw;
+			}
 		}
 
 		/// <summary>

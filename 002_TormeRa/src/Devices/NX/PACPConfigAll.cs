@@ -1162,8 +1162,7 @@ namespace TormeRa.Devices.NX
         {
             // Every attribute is read in a fixed order inside one try block. The first missing or
             // malformed attribute throws (GetAttribute returns null and Parse rejects it), the
-            // catch swallows it, and every field after that point keeps its previous value. A
-            // partial file therefore produces a half-loaded configuration with no error reported.
+            // catch passes it on, and every field after that point keeps its previous value.
             try
             {
                 // InterfaceConfig
@@ -1208,6 +1207,7 @@ namespace TormeRa.Devices.NX
             }
             catch
             {
+                throw;
             }
         }
 

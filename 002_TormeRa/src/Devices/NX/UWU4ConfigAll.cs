@@ -397,7 +397,7 @@ namespace TormeRa.Devices.NX
 
 		/// <summary>
 		/// Reads every setting from attributes of the current element. An attribute missing or not
-		/// a number throws inside the try, and the catch ends reading there. Fields read before
+		/// a number throws inside the try, and the catch passes it on. Fields read before
 		/// that point keep their new values and all later fields keep their old ones.
 		/// </summary>
 		public virtual void ReadXml(System.Xml.XmlReader tXmlReader)
@@ -456,6 +456,7 @@ namespace TormeRa.Devices.NX
 			}
 			catch
 			{
+				throw;
 			}
 		}
 
