@@ -39,6 +39,17 @@ namespace SecurityCoder.Tests.MCPTests
             return tStrTab;
         }
 
+        // a key line without its description, before any callback is set, is refused with 1
+        [Fact]
+        public void FirstOptionsWithBadKeyLineReturnOne()
+        {
+            string tStrKeys = "A0 A1 A2 A3 A4 A5";
+            string tStrKeyUser = "11 22 33 44 55 66";
+            string tStrUserData = "01 02 03 04 05";
+            string tStrKeyUserDesc = "User key";
+            Assert.Equal(1, new MCPCardRW().SetCardRWOptions(this, 0, Port, 1, 0, 1, 1, ref tStrKeys, ref tStrKeyUser, ref tStrUserData, ref tStrKeyUserDesc));
+        }
+
         [Fact]
         public void GetCommListsReader()
         {

@@ -106,7 +106,8 @@ namespace SecurityCoder.Tests.SecurityCoderTests
             Assert.Equal("CardRW_Exception_ControlData", Assert.Throws<Exception>(() => tCardRW.CardRead()).Message);
         }
 
-        // a card the user key does not open is read with the first key of the list that does, and says so
+        // a card the user key does not open is read with the first key of the list that does, and says so;
+        // with no key that opens it, the read fails and its last progress event says so
         [Fact]
         public void ReadFallsBackToKeyList()
         {
@@ -116,7 +117,11 @@ namespace SecurityCoder.Tests.SecurityCoderTests
             tCardRW.CardRead();
             Assert.Equal(CardRW.KeyTypes.OLD, tCardRW.KeyType);
             Assert.Equal(KeyA, tCardRW.KeyUsedToLogin);
-            Assert.Equal("CardRW_Exception_UnableToLogin", Assert.Throws<Exception>(() => Card(CardRW.CardsTypes.USER, CardRW.WorkModes.SEND_SECTOR_DATA_AFTER_LOGGED_IN, KeyB).CardRead()).Message);
+            tCardRW = Card(CardRW.CardsTypes.USER, CardRW.WorkModes.SEND_SECTOR_DATA_AFTER_LOGGED_IN, KeyB);
+            CardRW.ProgressStatusEventArgs tLast = null;
+            tCardRW.ProgressStatus += e => tLast = e;
+            Assert.Equal("CardRW_Exception_UnableToLogin", Assert.Throws<Exception>(() => tCardRW.CardRead()).Message);
+            Assert.Equal(CardRW.OperationsStatus.FAILED, tLast.OperationStatus);
         }
 
         // clearing the user sector also clears the master sector 9, both back to the transport key
