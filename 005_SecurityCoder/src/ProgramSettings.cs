@@ -198,7 +198,7 @@ namespace SecurityCoder
 		}
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return mIntSerialPortNum ^ ((mBoolAnnounceWithBuzzer ? 1 : 0) << 16) ^ ((mBoolGenerateUserDataBeforeWrite ? 1 : 0) << 17) ^ ((mStrLanguage == null) ? 0 : mStrLanguage.GetHashCode());
 		}
 		public bool Equals(ProgramSettings x)
 		{

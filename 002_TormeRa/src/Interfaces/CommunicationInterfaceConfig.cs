@@ -207,9 +207,8 @@ namespace TormeRa.Interfaces
         /// </returns>
         public override int GetHashCode()
         {
-            // The hash is per reference while Equals compares by value, so two equal configs may
-            // hash differently in hashed collections.
-            return base.GetHashCode();
+            // Built from the four timing fields that Equals compares.
+            return (mIntTimerPeriod << 24) ^ (mIntTimeoutFrame << 16) ^ (mIntTimeoutAnswer << 8) ^ mIntDelayTransmition;
         }
 
         /// <summary>
@@ -520,7 +519,8 @@ namespace TormeRa.Interfaces
         /// <returns>A hash code for the current System.Object.</returns>
         public override int GetHashCode()
         {
-            // Hash stays per reference; it does not follow the value equality above.
+            // Uses the base timing hash only: the base Equals also accepts a serial config, so
+            // adding the serial fields would give equal objects different hashes.
             return base.GetHashCode();
         }
 
@@ -697,7 +697,8 @@ namespace TormeRa.Interfaces
         /// <returns>A hash code for the current System.Object.</returns>
         public override int GetHashCode()
         {
-            // Hash is per reference while equality is by value.
+            // Uses the base timing hash only: the base Equals also accepts a TCP config, so
+            // adding the port or address would give equal objects different hashes.
             return base.GetHashCode();
         }
 

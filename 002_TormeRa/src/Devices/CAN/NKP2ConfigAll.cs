@@ -246,12 +246,11 @@ namespace TormeRa.Devices.CAN
 			else return Equals(objAsSocketSettings);
 		}
 		/// <summary>
-		/// Returns the reference-based hash, so two instances that compare equal can still hash
-		/// differently; do not use this type as a dictionary key by value.
+		/// Built from the Times block, which Equals compares by value.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return ((object)mNKP2ConfigTimes == null) ? 0 : mNKP2ConfigTimes.GetHashCode();
 		}
 		/// <summary>
 		/// Reference check first handles both-null and same-instance; the object casts avoid

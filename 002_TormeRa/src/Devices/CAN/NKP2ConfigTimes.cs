@@ -174,7 +174,7 @@ namespace TormeRa.Devices.CAN
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (this.mUShortTimeInformDoorState << 16) ^ (this.mByteDelayRemotePort << 8) ^ (this.mBoolTreatDoorForcedAsRemoteInput ? 1 : 0);
         }
 
         #endregion

@@ -372,11 +372,11 @@ namespace TormeRa.Devices.CAN
         }
 
         /// <summary>
-        /// Reference-based hash, inconsistent with the value-based Equals.
+        /// Built from the Autoreader and Times sub-configurations, which Equals compares by value.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (((object)mUWDNGConfigAutoreader == null) ? 0 : mUWDNGConfigAutoreader.GetHashCode() << 16) ^ (((object)mUWDNGConfigTimes == null) ? 0 : mUWDNGConfigTimes.GetHashCode());
         }
 
         /// <summary>

@@ -172,12 +172,11 @@ namespace TormeRa.Devices.CAN
         }
 
         /// <summary>
-        /// Returns the reference-based hash, which does not agree with the value equality above.
-        /// Two equal instances can therefore land in different hash buckets.
+        /// Built from the fields that Equals compares.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ((mBoolReadUnique) ? 1 : 0) ^ ((mBoolReadHitag) ? 2 : 0) ^ ((mBoolReadHID) ? 4 : 0) ^ ((mBoolConditionalReadEnabled) ? 8 : 0) ^ (mByteConditionalReadTime << 8);
         }
 
         /// <summary>

@@ -364,8 +364,8 @@ namespace TormeRa.Devices.CAN
         /// </summary>
         public override int GetHashCode()
         {
-            // The hash is based on the reference, so equal instances can hash differently.
-            return base.GetHashCode();
+            // Built from the fields that Equals compares.
+            return (mBoolEnabled ? 1 : 0) ^ (mIntVolume << 1) ^ (mIntCyclicPaternLen << 4) ^ (mIntCycleDivider << 8) ^ mUShortPaternLEDRed ^ (mUShortPaternLEDGreen << 16) ^ (mUShortPaternLEDBlue << 8) ^ (mUShortPaternBuzzer << 24);
         }
 
         /// <summary>

@@ -556,9 +556,11 @@ namespace TormeRa.Devices.CAN
         /// </summary>
         public override int GetHashCode()
         {
-            // The hash is based on the reference, not the fields, so equal instances can hash
-            // differently. Keep this in mind before using them as dictionary keys.
-            return base.GetHashCode();
+            // Built from the fields that Equals compares, including only those of the current direction.
+            return ((int)mPortDirectionsAllowed << 24) ^ ((int)mPortDirection << 20) ^ ((int)mPolarityType << 18) ^ ((int)mTriggerType << 16)
+                ^ ((mPortDirection == PortsDirections.OUTPUT)
+                    ? ((int)mOutputModeType << 12) ^ ((int)mOutputType << 8) ^ mByteOutputWaveLow ^ (mByteOutputWaveHoldUp << 4) ^ (mByteOutputWaveHigh << 2)
+                    : ((int)mInputType << 8) ^ mByteInputTimeDelay);
         }
 
         /// <summary>

@@ -179,11 +179,11 @@ namespace TormeRa.Devices.CAN
         }
 
         /// <summary>
-        /// Reference-based hash, inconsistent with the value equality defined by Equals.
+        /// Built from the fields that Equals compares.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (mUShortTimeInformDoorState << 16) ^ (mByteDelayRemotePort << 8) ^ ((mBoolTreatDoorForcedAsRemoteInput) ? 1 : 0);
         }
 
         /// <summary>

@@ -102,7 +102,7 @@ namespace TormeRa.Devices.CAN
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (int)mCardType;
         }
 
         public static bool operator ==(UWDNGConfigTransponder x, UWDNGConfigTransponder y)

@@ -236,7 +236,7 @@ namespace TormeRa.Devices.MIWI
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return (mByteInformFlags << 24) ^ (mByteBuzzerVolume << 16) ^ (mByteTimeOpenDoor << 8) ^ mByteTimeToDoorNotClosedAlarm ^ mIntSignalPeriod;
 		}
 		
 		/// <summary>

@@ -346,7 +346,7 @@ namespace TormeRa.Devices.MZ
             return new CoterEMConfigKey(this);
         }
         /// <summary>
-        /// Compares the key byte by byte. The hash is by identity.
+        /// Compares the key byte by byte. The hash is built from the key bytes.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -389,7 +389,13 @@ namespace TormeRa.Devices.MZ
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            int tIntHash = this.mByteTabKey.Length;
+
+            for (int i = 0; i < this.mByteTabKey.Length; i++)
+            {
+                tIntHash ^= this.mByteTabKey[i] << ((i % 4) * 8);
+            }
+            return tIntHash;
         }
         public static bool operator ==(CoterEMConfigKey x, CoterEMConfigKey y)
         {
@@ -490,7 +496,8 @@ namespace TormeRa.Devices.MZ
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (((object)this.mCoterEMConfigMiWi == null) ? 0 : this.mCoterEMConfigMiWi.GetHashCode())
+                ^ (((object)this.mCoterEMConfigKey == null) ? 0 : this.mCoterEMConfigKey.GetHashCode());
         }
 
         public static bool operator ==(CoterEMConfigAll x, CoterEMConfigAll y)

@@ -257,7 +257,7 @@ namespace TormeRa.Devices.MZ2
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return mHashtableBatchfikConfigUserByCardUID.Count ^ mBatchfikConfigTimes.GetHashCode();
         }
 
         public static bool operator ==(BacthfikConfigAll x, BacthfikConfigAll y)

@@ -309,9 +309,8 @@ namespace TormeRa.Devices.MZ2
 
         public override int GetHashCode()
         {
-            // Equals compares by content while this hash is per instance, so two equal configs can
-            // hash differently; this matters if instances are used as keys.
-            return base.GetHashCode();
+            // Built from the user count and the times, which Equals compares by value.
+            return this.mHashtableBatchfikConfigUserByCardUID.Count ^ this.mBatchfikConfigTimes.GetHashCode();
         }        
 
         public static bool operator ==(BatchfikConfigAll x, BatchfikConfigAll y)

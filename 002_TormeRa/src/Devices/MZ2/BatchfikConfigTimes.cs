@@ -142,7 +142,7 @@ namespace TormeRa.Devices.MZ2
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return (mUIntTimeOfBarrelRelease.GetHashCode() << 16) ^ mUIntTimeToLogout.GetHashCode();
 		}
 		/// <summary>
 		/// Equals to the specified x and y.

@@ -227,7 +227,7 @@ namespace TormeRa.Devices.MZ2
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return mStrCardUID.GetHashCode() ^ mStrPin.GetHashCode() ^ (mBoolIsMaster ? 1 : 0);
 		}
 		/// <summary>
 		/// Equals to the specified x and y.

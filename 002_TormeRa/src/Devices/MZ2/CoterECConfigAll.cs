@@ -240,8 +240,8 @@ namespace TormeRa.Devices.MZ2
 
 		public override int GetHashCode()
 		{
-			// Identity-based, inconsistent with the value-based Equals above.
-			return base.GetHashCode();
+			// Built from the scalar fields that Equals compares; masks and filters are left out.
+			return ((int)mCanBaudrate << 2) ^ ((mBoolSupportFramesCANNX ? 1 : 0) << 1) ^ (mBoolListenOnly ? 1 : 0);
 		}
 
 		public static bool operator ==(CoterECConfigAll x, CoterECConfigAll y)

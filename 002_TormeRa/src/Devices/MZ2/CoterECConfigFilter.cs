@@ -381,9 +381,8 @@ namespace TormeRa.Devices.MZ2
 
 		public override int GetHashCode()
 		{
-			// Identity-based, so equal filters usually hash differently. Do not rely on this type
-			// as a hash key by value.
-			return base.GetHashCode();
+			// Built from the scalar fields that Equals compares; the RTR message bytes are left out.
+			return mIntID ^ ((int)mCANMask << 24) ^ (mIntRTRMessageLength << 16) ^ ((mBoolExide ? 1 : 0) << 29) ^ ((mBoolRTR ? 1 : 0) << 30) ^ ((mBoolEnabled ? 1 : 0) << 31);
 		}
 
 		public static bool operator ==(CoterECConfigFilter x, CoterECConfigFilter y)

@@ -343,11 +343,18 @@ namespace TormeRa.Devices.NX
         }
 
         /// <summary>
-        /// Returns the object-identity hash.
+        /// Built from the interface, transponder and autoreader blocks that Equals compares; a null
+        /// block counts as 0.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int tIntHash = ((object)mMWD7ConfigInterface == null) ? 0 : mMWD7ConfigInterface.GetHashCode();
+                tIntHash = tIntHash * 31 + (((object)mMWD7ConfigTransponder == null) ? 0 : mMWD7ConfigTransponder.GetHashCode());
+                tIntHash = tIntHash * 31 + (((object)mMWD7ConfigAutoreader == null) ? 0 : mMWD7ConfigAutoreader.GetHashCode());
+                return tIntHash;
+            }
         }
 
         /// <summary>

@@ -569,9 +569,21 @@ namespace TormeRa.Devices.NX
         /// </returns>
         public override int GetHashCode()
         {
-            // Reference-based hash despite value equality; equal autoreader configs may hash
-            // differently.
-            return base.GetHashCode();
+            // Built from the fields that Equals compares.
+            unchecked
+            {
+                int tIntHash = (int)mTriggerType;
+                tIntHash = tIntHash * 31 + mByteOfflineTimeout;
+                tIntHash = tIntHash * 31 + (int)mReadType;
+                tIntHash = tIntHash * 31 + (int)mInformTypeBuzzer;
+                tIntHash = tIntHash * 31 + (int)mInformTypeSerial;
+                tIntHash = tIntHash * 31 + (int)mFormatType;
+                tIntHash = tIntHash * 31 + (int)mReturnModeFlags;
+                tIntHash = tIntHash * 31 + (int)mEndOfLineType;
+                tIntHash = tIntHash * 31 + (int)mExtraFlags;
+                tIntHash = tIntHash * 31 + (int)mInterfaceType;
+                return tIntHash;
+            }
         }
 
         /// <summary>

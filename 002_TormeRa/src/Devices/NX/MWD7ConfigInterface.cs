@@ -378,10 +378,18 @@ namespace TormeRa.Devices.NX
         /// </returns>
         public override int GetHashCode()
         {
-            // Returns the reference-based hash, so two instances that are Equals can give
-            // different hash codes; keying hash-based collections by value will not find equal
-            // copies.
-            return base.GetHashCode();
+            // Built from the fields that Equals compares.
+            unchecked
+            {
+                int tIntHash = mByteDeviceAddressRS232;
+                tIntHash = tIntHash * 31 + (int)mBaudrateRS232;
+                tIntHash = tIntHash * 31 + mByteDeviceAddressRS485;
+                tIntHash = tIntHash * 31 + (int)mBaudrateRS485;
+                tIntHash = tIntHash * 31 + mByteDeviceAddressOneWire;
+                tIntHash = tIntHash * 31 + mByteDeviceFamilyOneWire;
+                tIntHash = tIntHash * 31 + mIntWiegandLength;
+                return tIntHash;
+            }
         }
 
         /// <summary>

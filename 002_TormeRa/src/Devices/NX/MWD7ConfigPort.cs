@@ -368,8 +368,8 @@ namespace TormeRa.Devices.NX
         /// </returns>
         public override int GetHashCode()
         {
-            // Reference-based hash despite value equality; equal ports may hash differently.
-            return base.GetHashCode();
+            // Built from the fields that Equals compares.
+            return ((int)mDirectionAllowed << 24) ^ ((int)mDirection << 16) ^ ((int)mOutputSource << 8) ^ (int)mInputTriggerType;
         }
 
         /// <summary>

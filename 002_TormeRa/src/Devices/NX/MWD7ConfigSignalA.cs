@@ -227,9 +227,8 @@ namespace TormeRa.Devices.NX
         /// </returns>
         public override int GetHashCode()
         {
-            // Reference-based hash despite value equality; equal signal configs may hash
-            // differently.
-            return base.GetHashCode();
+            // Built from the fields that Equals compares.
+            return ((int)mFunction << 24) ^ ((int)mOutputSourceIn0 << 16) ^ ((int)mOutputSourceIn1 << 8) ^ (int)mOutputSourceIn2;
         }
 
         /// <summary>

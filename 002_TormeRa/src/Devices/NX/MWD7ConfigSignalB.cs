@@ -160,10 +160,17 @@ namespace TormeRa.Devices.NX
 
         public override int GetHashCode()
         {
-            // The hash is per reference while Equals compares by value, so two equal
-            // configurations can hash differently; hashed collections will not treat them as the
-            // same key.
-            return base.GetHashCode();
+            // Built from the fields that Equals compares.
+            unchecked
+            {
+                int tIntHash = (int)this.mOutputSourceIn;
+                tIntHash = tIntHash * 31 + (int)this.mOutputSourceTransmissionType;
+                tIntHash = tIntHash * 31 + (int)this.mOutputPolarityType;
+                tIntHash = tIntHash * 31 + this.mByteOutputWaveHoldUp;
+                tIntHash = tIntHash * 31 + this.mByteOutputWaveHigh;
+                tIntHash = tIntHash * 31 + this.mByteOutputWaveLow;
+                return tIntHash;
+            }
         }
 
         public static bool operator ==(MWD7ConfigSignalB x, MWD7ConfigSignalB y)
@@ -318,10 +325,16 @@ namespace TormeRa.Devices.NX
 
         public override int GetHashCode()
         {
-            // The hash is per reference while Equals compares by value, so two equal
-            // configurations can hash differently; hashed collections will not treat them as the
-            // same key.
-            return base.GetHashCode();
+            // Built from the colours Equals compares, over the same index range.
+            unchecked
+            {
+                int tIntHash = 0;
+                for (int i = 0; i < this.mColourTab.Length; i++)
+                {
+                    tIntHash = tIntHash * 31 + (int)this.mColourTab[i];
+                }
+                return tIntHash;
+            }
         }
 
         public static bool operator ==(MWD7ConfigColours x, MWD7ConfigColours y)

@@ -166,9 +166,8 @@ namespace TormeRa.Devices.NX
         /// </returns>
         public override int GetHashCode()
         {
-            // Reference-based hash despite value equality; equal instances may land in different
-            // hash buckets.
-            return base.GetHashCode();
+            // Built from the field that Equals compares.
+            return (int)mTransponderType;
         }
 
         /// <summary>

@@ -222,12 +222,19 @@ namespace TormeRa.Devices.NX
         }
 
         /// <summary>
-        /// Returns the object-level hash rather than one built from the settings, so two
-        /// configurations that compare equal need not hash alike.
+        /// Built from the transponder, autoreader, buzzer and keyboard parts that Equals compares;
+        /// a null part counts as 0.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int tIntHash = ((object)mPACDConfigTransponder == null) ? 0 : mPACDConfigTransponder.GetHashCode();
+                tIntHash = tIntHash * 31 + (((object)mPACDConfigAutoreader == null) ? 0 : mPACDConfigAutoreader.GetHashCode());
+                tIntHash = tIntHash * 31 + (((object)mPACDConfigBuzzer == null) ? 0 : mPACDConfigBuzzer.GetHashCode());
+                tIntHash = tIntHash * 31 + (((object)mPACDConfigKeyboard == null) ? 0 : mPACDConfigKeyboard.GetHashCode());
+                return tIntHash;
+            }
         }
 
         /// <summary>

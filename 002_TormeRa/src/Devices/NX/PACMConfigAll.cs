@@ -187,7 +187,14 @@ namespace TormeRa.Devices.NX
 		/// <returns>Object hash code.</returns>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			// Built from the interface and autoreader parts that Equals compares; a null part counts
+			// as 0.
+			unchecked
+			{
+				int tIntHash = ((object)mPACMConfigInterface == null) ? 0 : mPACMConfigInterface.GetHashCode();
+				tIntHash = tIntHash * 31 + (((object)mPACMConfigAutoreader == null) ? 0 : mPACMConfigAutoreader.GetHashCode());
+				return tIntHash;
+			}
 		}
 
 

@@ -385,8 +385,19 @@ namespace TormeRa.Devices.NX
 		/// <returns>Object hash code.</returns>
 		public override int GetHashCode()
 		{
-			// Identity hash, so two instances that compare equal can still hash differently.
-			return base.GetHashCode();
+			// Built from the fields that Equals compares.
+			unchecked
+			{
+				int tIntHash = (int)mTriggerType;
+				tIntHash = tIntHash * 31 + mByteOfflineTimeout;
+				tIntHash = tIntHash * 31 + (int)mInformTypeBuzzer;
+				tIntHash = tIntHash * 31 + (int)mInformTypeSerial;
+				tIntHash = tIntHash * 31 + (int)mFormatType;
+				tIntHash = tIntHash * 31 + (int)mReturnModeFlags;
+				tIntHash = tIntHash * 31 + (int)mEndOfLineType;
+				tIntHash = tIntHash * 31 + (int)mExtraFlags;
+				return tIntHash;
+			}
 		}
 
 

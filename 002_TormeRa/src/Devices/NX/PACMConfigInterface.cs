@@ -137,12 +137,11 @@ namespace TormeRa.Devices.NX
     }
 
     /// <summary>
-    /// Uses reference hashing, so two equal instances can hash differently; avoid them as
-    /// dictionary keys.
+    /// Built from the fields that Equals compares.
     /// </summary>
     public override int GetHashCode()
     {
-      return base.GetHashCode();
+      return ((int)mInterfaceType << 16) ^ (mByteDeviceAddressRS232 << 8) ^ (int)mBaudrateRS232;
     }
 
     /// <summary>

@@ -263,7 +263,19 @@ namespace TormeRa.Devices.NX
 		/// <returns>Object hash code.</returns>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			// Built from the fields that Equals compares.
+			unchecked
+			{
+				int tIntHash = (int)mDirectionAllowed;
+				tIntHash = tIntHash * 31 + (int)mDirection;
+				tIntHash = tIntHash * 31 + (int)mOutputPolarityType;
+				tIntHash = tIntHash * 31 + (int)mOutputTriggerType;
+				tIntHash = tIntHash * 31 + (int)mOutputType;
+				tIntHash = tIntHash * 31 + mByteOutputWaveHoldUp;
+				tIntHash = tIntHash * 31 + mByteOutputWaveLow;
+				tIntHash = tIntHash * 31 + mByteOutputWaveHigh;
+				return tIntHash;
+			}
 		}
 
 		// ==================

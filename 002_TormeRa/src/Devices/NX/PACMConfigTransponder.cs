@@ -127,11 +127,11 @@ namespace TormeRa.Devices.NX
     }
 
     /// <summary>
-    /// Reference hashing, as in the interface config; equal instances may still hash differently.
+    /// Built from the fields that Equals compares.
     /// </summary>
     public override int GetHashCode()
     {
-      return base.GetHashCode();
+      return ((int)mTransponderType << 8) ^ mByteGain;
     }
 
     public static bool operator ==(PACMConfigTransponder x, PACMConfigTransponder y)

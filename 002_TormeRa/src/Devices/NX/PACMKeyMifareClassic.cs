@@ -176,8 +176,8 @@ namespace TormeRa.Devices.NX
 		/// <returns>Object hash code.</returns>
 		public override int GetHashCode()
 		{
-			// Identity hash, so equal keys can hash differently.
-			return base.GetHashCode();
+			// Built from the key bytes that Equals compares; the array is always KEY_LENGTH long.
+			return ((mByteTabKey[0] ^ mByteTabKey[4]) << 24) ^ ((mByteTabKey[1] ^ mByteTabKey[5]) << 16) ^ (mByteTabKey[2] << 8) ^ mByteTabKey[3];
 		}
 
 		// ==================

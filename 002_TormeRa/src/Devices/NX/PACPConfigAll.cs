@@ -327,9 +327,19 @@ namespace TormeRa.Devices.NX
         /// </summary>
         public override int GetHashCode()
         {
-            // The hash is reference-based, while Equals compares field values. The same limitation
-            // applies to every class in this file.
-            return base.GetHashCode();
+            // Built from the fields that Equals compares.
+            unchecked
+            {
+                int tIntHash = (int)this.mDirectionAllowed;
+                tIntHash = tIntHash * 31 + (int)this.mDirection;
+                tIntHash = tIntHash * 31 + (int)this.mOutputPolarityType;
+                tIntHash = tIntHash * 31 + (int)this.mOutputTriggerType;
+                tIntHash = tIntHash * 31 + (int)this.mOutputType;
+                tIntHash = tIntHash * 31 + this.mByteOutputWaveHoldUp;
+                tIntHash = tIntHash * 31 + this.mByteOutputWaveLow;
+                tIntHash = tIntHash * 31 + this.mByteOutputWaveHigh;
+                return tIntHash;
+            }
         }
 
         /// <summary>
@@ -510,7 +520,7 @@ namespace TormeRa.Devices.NX
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.mByteVolume;
         }
 
         /// <summary>
@@ -815,7 +825,7 @@ namespace TormeRa.Devices.NX
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (int)this.mStateType ^ ((int)this.mFormatType << 8) ^ ((int)this.mReturnModeFlags << 16);
         }
 
         /// <summary>
@@ -1111,10 +1121,16 @@ namespace TormeRa.Devices.NX
         /// </summary>
         public override int GetHashCode()
         {
-            // The hash is the reference-based one inherited from object, so two instances that are
-            // Equals can still hash differently. Instances should not be used as keys in hashed
-            // collections.
-            return base.GetHashCode();
+            // Built from the interface, autoreader, buzzer and keyboard parts that Equals compares;
+            // a null part counts as 0.
+            unchecked
+            {
+                int tIntHash = ((Object)this.mPACPConfigInterface == null) ? 0 : this.mPACPConfigInterface.GetHashCode();
+                tIntHash = tIntHash * 31 + (((Object)this.mPACPConfigAutoreader == null) ? 0 : this.mPACPConfigAutoreader.GetHashCode());
+                tIntHash = tIntHash * 31 + (((Object)this.mPACPConfigBuzzer == null) ? 0 : this.mPACPConfigBuzzer.GetHashCode());
+                tIntHash = tIntHash * 31 + (((Object)this.mPACPConfigKeyboard == null) ? 0 : this.mPACPConfigKeyboard.GetHashCode());
+                return tIntHash;
+            }
         }
 
         /// <summary>
@@ -1478,7 +1494,8 @@ namespace TormeRa.Devices.NX
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the key bytes that Equals compares; the array is always KEY_LENGTH long.
+            return ((this.mByteTabKey[0] ^ this.mByteTabKey[4]) << 24) ^ ((this.mByteTabKey[1] ^ this.mByteTabKey[5]) << 16) ^ (this.mByteTabKey[2] << 8) ^ this.mByteTabKey[3];
         }
 
         /// <summary>

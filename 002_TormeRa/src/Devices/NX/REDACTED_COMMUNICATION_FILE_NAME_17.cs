@@ -261,12 +261,11 @@ namespace TormeRa.Devices.NX
 
 
 		/// <summary>
-		/// Uses the reference hash while Equals compares fields, so two equal instances can hash
-		/// differently; hashed collections will not treat them as the same key.
+		/// Built from the fields that Equals compares.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return ((int)mTransponderType << 8) ^ mByteGain;
 		}
 
 
@@ -649,7 +648,19 @@ namespace TormeRa.Devices.NX
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			unchecked
+			{
+				int tIntHash = (int)mTriggerType;
+				tIntHash = tIntHash * 31 + mByteOfflineTimeout;
+				tIntHash = tIntHash * 31 + (int)mReadType;
+				tIntHash = tIntHash * 31 + (int)mInformTypeBuzzer;
+				tIntHash = tIntHash * 31 + (int)mInformTypeSerial;
+				tIntHash = tIntHash * 31 + (int)mFormatType;
+				tIntHash = tIntHash * 31 + (int)mReturnModeFlags;
+				tIntHash = tIntHash * 31 + (int)mEndOfLineType;
+				tIntHash = tIntHash * 31 + (int)mExtraFlags;
+				return tIntHash;
+			}
 		}
 
 
@@ -902,7 +913,19 @@ namespace TormeRa.Devices.NX
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			unchecked
+			{
+				int tIntHash = (int)mDirectionAllowed;
+				tIntHash = tIntHash * 31 + (int)mDirection;
+				tIntHash = tIntHash * 31 + (int)mOutputPolarityType;
+				tIntHash = tIntHash * 31 + (int)mOutputTriggerType;
+				tIntHash = tIntHash * 31 + (int)mOutputSignalType;
+				tIntHash = tIntHash * 31 + (int)mOutputType;
+				tIntHash = tIntHash * 31 + mByteOutputWaveHoldUp;
+				tIntHash = tIntHash * 31 + mByteOutputWaveLow;
+				tIntHash = tIntHash * 31 + mByteOutputWaveHigh;
+				return tIntHash;
+			}
 		}
 
 
@@ -1028,7 +1051,7 @@ namespace TormeRa.Devices.NX
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return mByteVolume;
 		}
 
 

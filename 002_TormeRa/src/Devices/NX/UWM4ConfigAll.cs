@@ -343,7 +343,7 @@ namespace TormeRa.Devices.NX
         //============================================================================
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (mUWM4ConfigAutoreader == null) ? 0 : mUWM4ConfigAutoreader.GetHashCode();
         }
 
         //============================================================================

@@ -282,7 +282,18 @@ namespace TormeRa.Devices.NX
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int tIntHash = (int)mTriggerType;
+                tIntHash = tIntHash * 31 + mByteOfflineTimeout;
+                tIntHash = tIntHash * 31 + (int)mInformTypeBuzzer;
+                tIntHash = tIntHash * 31 + (int)mInformTypeSerial;
+                tIntHash = tIntHash * 31 + (int)mFormatType;
+                tIntHash = tIntHash * 31 + (int)mReturnModeFlags;
+                tIntHash = tIntHash * 31 + (int)mEndOfLineType;
+                tIntHash = tIntHash * 31 + (int)mExtraFlags;
+                return tIntHash;
+            }
         }
 
         public static bool operator ==(UWM4ConfigAutoreader x, UWM4ConfigAutoreader y)

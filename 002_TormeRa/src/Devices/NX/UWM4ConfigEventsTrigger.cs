@@ -277,7 +277,7 @@ namespace TormeRa.Devices.NX
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (int)mCardTriggersFlags;
         }
 
         public static bool operator ==(UWM4ConfigEventsTrigger x, UWM4ConfigEventsTrigger y)

@@ -359,12 +359,24 @@ namespace TormeRa.Devices.NX
         }
 
         /// <summary>
-        /// The hash comes from the object reference while Equals compares values, so equal ports
-        /// may hash differently in hashed collections.
+        /// Built from the fields that Equals compares.
         /// </summary>
         public override int GetHashCode()
         {
-            return (base.GetHashCode());
+            unchecked
+            {
+                int tIntHash = (int)mDirectionAllowed;
+                tIntHash = tIntHash * 31 + (int)mDirection;
+                tIntHash = tIntHash * 31 + (int)mOutputPolarityType;
+                tIntHash = tIntHash * 31 + (int)mOutputTriggerType;
+                tIntHash = tIntHash * 31 + (int)mOutputType;
+                tIntHash = tIntHash * 31 + mByteOutputWaveHoldUp;
+                tIntHash = tIntHash * 31 + mByteOutputWaveLow;
+                tIntHash = tIntHash * 31 + mByteOutputWaveHigh;
+                tIntHash = tIntHash * 31 + (int)mInputPolarityType;
+                tIntHash = tIntHash * 31 + (int)mInputType;
+                return (tIntHash);
+            }
         }
 
         public static bool operator ==(UWM4ConfigPort x, UWM4ConfigPort y)

@@ -110,8 +110,8 @@ namespace TormeRa.Devices.NX
 
         public override int GetHashCode()
         {
-            // Uses reference identity, so it does not follow the field comparison done by Equals.
-            return base.GetHashCode();
+            // Built from the field that Equals compares.
+            return mByteGain;
         }
 
         public static bool operator ==(UWM4ConfigTransponder x, UWM4ConfigTransponder y)

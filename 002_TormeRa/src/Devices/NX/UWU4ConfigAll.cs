@@ -361,8 +361,8 @@ namespace TormeRa.Devices.NX
 		// Return the hash code for this instance.
 		public override int GetHashCode()
 		{
-			// Uses the object-identity hash, which does not follow the field comparison in Equals.
-			return base.GetHashCode();
+			// Built from the autoreader part, which Equals compares by value.
+			return (mUWU4ConfigAutoreader == null) ? 0 : mUWU4ConfigAutoreader.GetHashCode();
 		}
 
 		/// <summary>

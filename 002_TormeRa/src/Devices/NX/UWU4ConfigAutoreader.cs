@@ -519,8 +519,19 @@ namespace TormeRa.Devices.NX
 		/// <returns>hashcode</returns>
 		public override int GetHashCode()
 		{
-			// The hash code comes from the base implementation, not from the compared fields.
-			return base.GetHashCode();
+			// Built from the fields that Equals compares.
+			unchecked
+			{
+				int tIntHash = (int)mTriggerType;
+				tIntHash = tIntHash * 31 + mByteOfflineTimeout;
+				tIntHash = tIntHash * 31 + (int)mInformTypeBuzzer;
+				tIntHash = tIntHash * 31 + (int)mInformTypeSerial;
+				tIntHash = tIntHash * 31 + (int)mFormatType;
+				tIntHash = tIntHash * 31 + (int)mReturnModeFlags;
+				tIntHash = tIntHash * 31 + (int)mEndOfLineType;
+				tIntHash = tIntHash * 31 + (int)mExtraFlags;
+				return tIntHash;
+			}
 		}
 
 		/// <summary>
