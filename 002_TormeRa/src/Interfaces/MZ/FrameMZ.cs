@@ -368,15 +368,13 @@ namespace TormeRa.Interfaces.MZ
         public void RegenerateFrameID()
         {
             // One shared generator is used so that frames made close in time get different IDs.
-            Random tRandom = s_random;
-
-            lock (tRandom)
+            lock (s_random)
             {
                 // Generate consistent identification...
                 do
                 {
                     // The range is 0–65534; 0 and any value with an 0xFF byte are drawn again.
-                    this.m_frameID = tRandom.Next(65535);
+                    this.m_frameID = s_random.Next(65535);
                 }
                 while ((this.m_frameID == 0)
                     || ((byte)((this.m_frameID >> 8) & 0xFF) == FrameMZ.IAC)
