@@ -296,11 +296,11 @@ namespace SecurityCoder
                 string keyUser = Utilities.ConvertByteArrayToStr(mCardRW.KeyUsedToLogin);
                 mTextBoxKey.Text = keyUser;
                 mLabelKeyDescription.Text = "";
-                foreach (string pario in mArrayListKeys)
+                foreach (string keyLine in mArrayListKeys)
                 {
-                  string[] parioTab = pario.Split(';');
-                  if (parioTab[0] == keyUser)
-                    mLabelKeyDescription.Text = parioTab[1];
+                  string[] keyLineTab = keyLine.Split(';');
+                  if (keyLineTab[0] == keyUser)
+                    mLabelKeyDescription.Text = keyLineTab[1];
                 }
               }
             }
@@ -725,13 +725,13 @@ namespace SecurityCoder
 
               string[] tab = decrypted.Split(new char[]{'\n', '\r'} ,StringSplitOptions.RemoveEmptyEntries);
               mArrayListKeysByteTabs.Clear();
-              foreach (string pario in tab)
+              foreach (string keyLine in tab)
               {
-                mArrayListKeys.Add(pario); 
-                string[] parioTab = pario.Split(';');
-                if (parioTab[0] == "FF FF FF FF FF FF")
+                mArrayListKeys.Add(keyLine); 
+                string[] keyLineTab = keyLine.Split(';');
+                if (keyLineTab[0] == "FF FF FF FF FF FF")
                   klucz0NaPierwszejPozycji = true;
-                mArrayListKeysByteTabs.Add(Utilities.ConvertStrToByteArray(parioTab[0]));
+                mArrayListKeysByteTabs.Add(Utilities.ConvertStrToByteArray(keyLineTab[0]));
               }
             }
           }
